@@ -1,0 +1,87 @@
+using System;
+
+namespace PCSpeedUp.Misc
+{
+    /// <summary>
+    /// Name, extension and size of a path written as "path" or "path?length".
+    /// </summary>
+    public class FileInformation
+    {
+        private string filePath;
+        private long length;
+        private string name;
+        private string extension;
+        private string fullName;
+
+        public FileInformation(string filePath)
+        {
+            Initialize(filePath);
+        }
+
+        #region Properties
+        public string FullName
+        {
+            get { return fullName; }
+            set { fullName = value; }
+        }
+
+        public string Extension
+        {
+            get { return extension; }
+            set { extension = value; }
+        }
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+
+        public long Length
+        {
+            get { return length; }
+            set { length = value; }
+        }
+        #endregion Properties
+
+        #region Private Methods
+        private void Initialize(string filePath)
+        {
+            // Remove the spaces (that user may have entered by mistake) 
+            // and the leading and trailing '\' or '/', as they create problems later on.
+            // Also remove the file-length from the file-path, if any.
+            string[] args = filePath.Split(new char[] { '?' });
+            // Split on '?' keeps only the first two parts; a path without '?' gives one part.
+            this.fullName = this.filePath = args[0].Trim().Trim(new char[] { '\\', '/' });
+
+            // Split name and ext
+            int offset = fullName.LastIndexOfAny(new char[] { '\\', '/' });
+            // The check is greater than zero, so a separator at index 0 leaves the whole string as
+            // the name, but after the trim that cannot happen.
+            if (offset > 0)
+            {
+                name = fullName.Substring(offset + 1);
+            }
+            else
+            {
+                name = fullName;
+            }
+
+            // Searched in the full path, so "dir.v2\file" gives the extension "v2\file"; with no
+            // dot, Extension stays null.
+            offset = fullName.LastIndexOf('.');
+            if (offset > 0)
+            {
+                extension = fullName.Substring(offset + 1);
+            }
+
+            // A missing or unparsable length falls back to asking COMHelper for the real file
+            // size.
+            if (args.Length <= 1 || long.TryParse(args[1], out length) == false)
+            {
+                length = COMHelper.SysUtils.GetFileLength(fullName);
+            }
+        }
+        #endregion Private Methods
+    }
+}
