@@ -148,7 +148,7 @@ namespace PCSpeedUpFree
                 }
             } catch (Exception) { }
 
-            String myDocuments = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            String myDocuments = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
             String applicationFolder = System.IO.Path.Combine(myDocuments, "PCSpeedUp");
 
             // Both folders must exist before anything is logged, because AppLogPath points inside
@@ -188,7 +188,7 @@ namespace PCSpeedUpFree
 
             if (!PCSpeedUpSvcProxy.Instance.Connect()) {
                 Logger.Instance.LogMessage("WARNING: Initialize: Could not connect to the PCSUService.exe service.", Logger.MessageType.Warning);
-                MessageBox.Show("Could not connect to the PCSUService.exe service. Please make sure that the service is running or contact our support to help you with this operation.", "ERROR", MessageBoxButton.OK);
+                System.Windows.MessageBox.Show("Could not connect to the PCSUService.exe service. Please make sure that the service is running or contact our support to help you with this operation.", "ERROR", MessageBoxButton.OK);
                 Application.Current.MainWindow.Close();
                 return;
             }
@@ -278,7 +278,7 @@ namespace PCSpeedUpFree
             if (!System.Diagnostics.Debugger.IsAttached) {
 
                 e.Handled = true;
-                MessageBox.Show(String.Format("An unhandled exception has been caught. " +
+                System.Windows.MessageBox.Show(String.Format("An unhandled exception has been caught. " +
                                               "This usually means there is a serious problem on your computer. " +
                                               "Please make a screenshot of this error and send it to our support team.\n\n" +
                                               "Thank you.\n\n\n" +
@@ -321,7 +321,7 @@ namespace PCSpeedUpFree
                 // gives "6.1". Any major or minor number above 9 (for example "10.0") yields a
                 // three-character prefix that matches none of the cases below, and the result is
                 // Unknown.
-                string windowsVersion = Environment.OSVersion.Version.ToString().Substring(0, 3);
+                string windowsVersion = System.Environment.OSVersion.Version.ToString().Substring(0, 3);
 
                 if (!string.IsNullOrEmpty(windowsVersion)) {
                     if ((windowsVersion == "5.1") || (windowsVersion == "5.2")) {
@@ -371,7 +371,7 @@ namespace PCSpeedUpFree
                 // not been read yet, or the last read failed.
                 if (_osVersion == "") {
                     try {
-                        _osVersion = Environment.OSVersion.ToString();
+                        _osVersion = System.Environment.OSVersion.ToString();
                     }
                     catch (Exception ex) {
                         Logger.Instance.LogAndReportException(ex);
@@ -389,6 +389,13 @@ namespace PCSpeedUpFree
             Windows7,
             Windows8,
             Unknown
+        }
+
+        /// <summary>
+        /// Bits of CPUUsageStatus, set once the failure of a reading has been logged.
+        /// </summary>
+        public static class CPUUsageErrorStatus {
+            public const int GetCPUUsage = 1, GetRAMUsage = 2, GetNetworkStatus = 4;
         }
     }
 }

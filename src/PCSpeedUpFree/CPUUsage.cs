@@ -4,7 +4,6 @@ using System.Windows.Threading;
 
 using PCSpeedUp.Misc;
 using System.Windows;
-using PCSpeedUp.Services;
 
 namespace PCSpeedUpFree
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using PCSpeedUp.Network;
 using PCSpeedUp.Database;
 using System.ComponentModel;
 using PCSpeedUp;

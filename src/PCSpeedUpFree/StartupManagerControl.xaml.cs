@@ -211,7 +211,7 @@ namespace PCSpeedUpFree
                     // On XP the path box is capped at 293 after layout. On other systems it gets a
                     // fixed 313 width with trimming instead. The tooltip always carries the full
                     // path.
-                    if (App.winVersion == WindowsVersion.WinXp)
+                    if (App.winVersion == App.WindowsVersion.WindowsXp)
                     {
                         tbApplicationPath.Text = selectedItem.Value;
 

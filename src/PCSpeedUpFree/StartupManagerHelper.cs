@@ -253,8 +253,8 @@ namespace PCSpeedUpFree
                                     if (startupApplication.Type == "Shortcut" && fi.Name.ToLower() == startupApplication.Name.ToLower())
                                     {
                                         // Only entries with a real pending action are written
-                                        // back; Null or None means there is nothing to clear.
-                                        if (startupApplication.Action != BootApplicationSummary.ActionType.Null && startupApplication.Action != BootApplicationSummary.ActionType.None)
+                                        // back; Null means there is nothing to clear.
+                                        if (startupApplication.Action != BootApplicationSummary.ActionType.Null)
                                         {
                                             // The in-memory summary is changed only when the
                                             // database update does not return -1, so a failed
@@ -386,7 +386,7 @@ namespace PCSpeedUpFree
                                                     // case while Name and Value are compared exactly.
                                                     if (valueName == startupApplication.Name && keyName.ToLower() == startupApplication.Path && valueData.ToString() == startupApplication.Value)
                                                     {
-                                                        if (startupApplication.Action != BootApplicationSummary.ActionType.Null && startupApplication.Action != BootApplicationSummary.ActionType.None)
+                                                        if (startupApplication.Action != BootApplicationSummary.ActionType.Null)
                                                         {
                                                             if (DB.UpdateStartupAction(startupApplication.ID, BootApplicationSummary.ActionType.Null, startupApplication.UseDefaultAction) != -1)
                                                             {

@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 
 using PCSpeedUp.Database;
 using PCSpeedUp.Misc;
-using PCSpeedUp.Views;
 
 namespace PCSpeedUpFree
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PCSpeedUp.Misc;
 using Community.CsharpSqlite;
-using Community.CsharpSqlite.SQLiteClient;
 
 namespace PCSpeedUp.Database
 {

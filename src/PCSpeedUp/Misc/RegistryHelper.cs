@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 
-using PCSpeedUp.Message;
-
 namespace PCSpeedUp.Misc
 {
     /// <summary>

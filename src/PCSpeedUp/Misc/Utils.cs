@@ -774,7 +774,7 @@ namespace PCSpeedUp.Misc
                     App.lastSentException = DateTime.UtcNow;
                     string msg = ((ErrorData)data).msg;
                     Exception ex = ((ErrorData)data).ex;
-                    string exString = msg + ex.Message + Environment.NewLine +ex.GetType()+ Environment.NewLine + Environment.NewLine + ex.StackTrace + (ex.InnerException == null ? "" : Environment.NewLine + ex.InnerException.Message + Environment.NewLine + Environment.NewLine + ex.InnerException.StackTrace);
+                    string exString = msg + ex.Message + System.Environment.NewLine +ex.GetType()+ System.Environment.NewLine + System.Environment.NewLine + ex.StackTrace + (ex.InnerException == null ? "" : System.Environment.NewLine + ex.InnerException.Message + System.Environment.NewLine + System.Environment.NewLine + ex.InnerException.StackTrace);
 
                     // A report identical to the previous one is not sent again.
                     if (exString != App.lastSentExceptionData)
