@@ -3,27 +3,6 @@ namespace PCSpeedUpFree.LogError {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ServiceModel.ServiceContractAttribute(Namespace="http://logs.service.example/", ConfigurationName="logError.logErrorSoap")]
-    [System.ServiceModel.XmlSerializerFormatAttribute()]
-    public interface logErrorSoap {
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://logs.service.example/logError", ReplyAction="*")]
-        System.IAsyncResult BeginlogError(string errorMessage, string uniqueID, string clientInfo, string userMessage, int severity, System.AsyncCallback callback, object asyncState);
-        
-        int EndlogError(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://logs.service.example/logError2", ReplyAction="*")]
-        System.IAsyncResult BeginlogError2(string errorMessage, string uniqueID, string clientInfo, string userMessage, int severity, int productID, System.AsyncCallback callback, object asyncState);
-        
-        int EndlogError2(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://logs.service.example/logError3", ReplyAction="*")]
-        System.IAsyncResult BeginlogError3(string errorMessage, string uniqueID, string clientInfo, string userMessage, int severity, int productID, int count, System.AsyncCallback callback, object asyncState);
-        
-        int EndlogError3(System.IAsyncResult result);
-    }
-    
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public interface logErrorSoapChannel : PCSpeedUpFree.LogError.logErrorSoap, System.ServiceModel.IClientChannel {
     }
     
@@ -118,7 +97,8 @@ namespace PCSpeedUpFree.LogError {
         
         private System.Threading.SendOrPostCallback onCloseCompletedDelegate;
         
-        public logErrorSoapClient() {
+        public logErrorSoapClient() : 
+                base(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(PCSpeedUp.Misc.ConfigurationManager.AppSettings["LogErrorServiceUrl"])) {
         }
         
         public logErrorSoapClient(string endpointConfigurationName) : 

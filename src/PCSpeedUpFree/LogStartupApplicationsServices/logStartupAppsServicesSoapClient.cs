@@ -83,7 +83,8 @@ namespace PCSpeedUpFree.LogStartupApplicationsServices {
         public event System.EventHandler<System.ComponentModel.AsyncCompletedEventArgs> CloseCompleted;
         
         /// <remarks/>
-        public logStartupAppsServicesSoapClient() {
+        public logStartupAppsServicesSoapClient() : 
+                base(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(PCSpeedUp.Misc.ConfigurationManager.AppSettings["LogStartupAppsServicesUrl"])) {
         }
         
         /// <remarks/>
