@@ -340,7 +340,8 @@ namespace PCSpeedUp.Misc
                     executeDone.Reset();
 
                     // When SendAsync returns false the operation finished synchronously and
-                    // Completed is not raised, so the handler is called directly.
+                    // Completed is not raised, so the handler is called directly; the reply
+                    // may still come asynchronously, so it is waited for in every case.
                     if (socket.SendAsync(sockSend))
                     {
                         executeDone.WaitOne();
@@ -365,11 +366,13 @@ namespace PCSpeedUp.Misc
                         else
                         {
                             OnSendExecuteComplete(null, sockSend);
+                            executeDone.WaitOne();
                         }
                     }
                     else
                     {
                         OnSendExecuteComplete(null, sockSend);
+                        executeDone.WaitOne();
                     }
 
                     // The result is taken, then the static is cleared so the next call starts
