@@ -48,16 +48,17 @@ namespace PCSpeedUp.Misc
         private void Initialize(string filePath)
         {
             // Remove the spaces (that user may have entered by mistake) 
-            // and the leading and trailing '\' or '/', as they create problems later on.
+            // and the trailing '\' or '/', as they create problems later on (a leading '/' is the
+            // root of an absolute path on this machine).
             // Also remove the file-length from the file-path, if any.
             string[] args = filePath.Split(new char[] { '?' });
             // Split on '?' keeps only the first two parts; a path without '?' gives one part.
-            this.fullName = this.filePath = args[0].Trim().Trim(new char[] { '\\', '/' });
+            this.fullName = this.filePath = args[0].Trim().TrimEnd(new char[] { '\\', '/' });
 
             // Split name and ext
             int offset = fullName.LastIndexOfAny(new char[] { '\\', '/' });
             // The check is greater than zero, so a separator at index 0 leaves the whole string as
-            // the name, but after the trim that cannot happen.
+            // the name.
             if (offset > 0)
             {
                 name = fullName.Substring(offset + 1);

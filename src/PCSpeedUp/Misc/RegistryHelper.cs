@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using PCSpeedUpFree.Resources;
 
 namespace PCSpeedUp.Misc
 {
@@ -222,8 +223,8 @@ namespace PCSpeedUp.Misc
         }
 
         /// <summary>
-        /// Same steps as DeleteKey, but it never throws. It returns a resource name:
-        /// "StringLangs.Fixed" on success, not found or an empty name, and "StringLangs.Failed" on
+        /// Same steps as DeleteKey, but it never throws. It returns the localized text:
+        /// StringLangs.Fixed on success, not found or an empty name, and StringLangs.Failed on
         /// a nonzero status or any exception.
         /// </summary>
         public static string DeleteToolbarRegistryKey(RegistryProblem problem)
@@ -254,23 +255,23 @@ namespace PCSpeedUp.Misc
                     long result = BitConverter.ToInt64(resultBytes, 0);
                     if (result == 2)
                     {
-                        return "StringLangs.Fixed";
+                        return StringLangs.Fixed;
                     }
                     else if (result != 0)
                     {
-                        return "StringLangs.Failed";
+                        return StringLangs.Failed;
                     }
-                    return "StringLangs.Fixed";
+                    return StringLangs.Fixed;
                 }
                 else
                 {
-                    return "StringLangs.Fixed";
+                    return StringLangs.Fixed;
                 }
             }
             catch (Exception e)
             {
                 Logger.Instance.LogException(e);
-                return "StringLangs.Failed";
+                return StringLangs.Failed;
             }
         }
 
@@ -505,7 +506,7 @@ namespace PCSpeedUp.Misc
         }
 
         /// <summary>
-        /// Non-throwing variant that returns "StringLangs.Fixed" or "StringLangs.Failed" like
+        /// Non-throwing variant that returns StringLangs.Fixed or StringLangs.Failed like
         /// DeleteToolbarRegistryKey. Not found and an empty KeyName count as fixed.
         /// </summary>
         public static string DeleteToolbarValueName(RegistryProblem problem)
@@ -536,23 +537,23 @@ namespace PCSpeedUp.Misc
                     long result = BitConverter.ToInt64(resultBytes, 0);
                     if (result == 2)
                     {
-                        return "StringLangs.Fixed";
+                        return StringLangs.Fixed;
                     }
                     else if (result != 0)
                     {
-                        return "StringLangs.Failed";
+                        return StringLangs.Failed;
                     }
-                    return "StringLangs.Fixed";
+                    return StringLangs.Fixed;
                 }
                 else
                 {
-                    return "StringLangs.Fixed";
+                    return StringLangs.Fixed;
                 }
             }
             catch (Exception e)
             {
                 Logger.Instance.LogException(e);
-                return "StringLangs.Failed";
+                return StringLangs.Failed;
             }
         }
 
