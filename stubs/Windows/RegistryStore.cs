@@ -160,7 +160,32 @@ namespace WindowsStandIn
         static string KeyFolder(string keyPath)
         {
             string[] parts = (keyPath ?? "").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries).Select(Encode).ToArray();
-            return MachineRoot.Resolve(Path.Combine(MachineRoot.Path, "registry"), parts);
+            return MachineRoot.Resolve(RegistryFolder(), parts);
+        }
+
+        static string seededRoot;
+
+        // The registry folder; it holds the values that Windows itself keeps there (added once a process when missing).
+        static string RegistryFolder()
+        {
+            string folder = Path.Combine(MachineRoot.Path, "registry");
+            if (seededRoot != folder)
+            {
+                seededRoot = folder;
+                string arch = System.Runtime.InteropServices.RuntimeInformation.OSArchitecture == System.Runtime.InteropServices.Architecture.X86 ? "x86" : "AMD64";
+                SetString(@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Session Manager\Environment", "PROCESSOR_ARCHITECTURE", arch);
+                SetString(@"HKEY_CURRENT_USER\Volatile Environment", "HOMEPATH", @"\Users\" + System.Environment.UserName);
+                SetString(@"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders", "Personal", MachineRoot.GetFolderPath("Personal"));
+            }
+            return folder;
+        }
+
+        static void SetString(string keyPath, string valueName, string text)
+        {
+            int kind;
+            byte[] data;
+            if (!TryGetValue(keyPath, valueName, out kind, out data))
+                SetValue(keyPath, valueName, 1, Encoding.Unicode.GetBytes(text + "\0"));
         }
 
         static string ValueFile(string keyPath, string valueName)

@@ -285,6 +285,9 @@ namespace System.Windows.Data
                 DependencyObject from = dp == FrameworkElement.DataContextProperty ? target.InheritanceParent : target;
                 source = from == null ? null : from.GetValue(FrameworkElement.DataContextProperty);
             }
+            // As in Silverlight, a binding with no source yet gives the default value, unconverted.
+            if (source == null)
+                return dp.DefaultValue;
             object value = Walk(source, Binding.Path == null ? null : Binding.Path.Path);
             if (Binding.Converter != null)
                 value = Binding.Converter.Convert(value, dp.PropertyType, Binding.ConverterParameter, CultureInfo.CurrentCulture);
@@ -306,7 +309,7 @@ namespace System.Windows.Data
                     source = d.GetValue(dp);
                     continue;
                 }
-                PropertyInfo p = source.GetType().GetProperty(part, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo p = source.GetType().GetProperty(part, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
                 source = p == null ? null : p.GetValue(source);
             }
             return source;

@@ -32,7 +32,7 @@ namespace System.Windows.Hosting
             get { return exited.IsSet; }
         }
 
-        // Starts the UI thread, creates the app on it and returns; Startup, Loaded and the pump follow on that thread.
+        // Starts the UI thread, creates the app and raises Startup on it, then returns; Loaded and the pump follow on that thread.
         public static AppHost Start(Type appType)
         {
             var host = new AppHost();
@@ -75,7 +75,6 @@ namespace System.Windows.Hosting
                 return;
             }
             App.MainWindow.ClosedInternal += (s, e) => dispatcher.Shutdown();
-            created.Set();
             if (!App.MainWindow.IsClosed)
                 Guard(App.RaiseStartup);
             if (!App.MainWindow.IsClosed && App.RootVisual != null)
@@ -85,6 +84,8 @@ namespace System.Windows.Hosting
                 if (root != null)
                     dispatcher.BeginInvoke(root.RaiseLoaded);
             }
+            // Start returns once Startup has run and Loaded is queued, so what the host invokes next follows Loaded.
+            created.Set();
             if (!App.MainWindow.IsClosed)
                 dispatcher.Run();
             try
