@@ -58,17 +58,10 @@ namespace PCSpeedUp.Database
             this.name = parameterName;
             this.value = value;
 
-            // A null value leaves Type unset (null).
+            // A null value leaves Type unset (null). Strings are quoted once, by Utils.ParseSqlCommand.
             if (value != null)
             {
                 this.type = this.value.GetType();
-
-                if (this.type == typeof(String))
-                {
-                    // Strings are quoted here, so a caller who quotes them again gets the quotes
-                    // twice; values assigned later through Value are not quoted.
-                    this.value = Utils.DoubleQuoteForSql(this.value as string);
-                }
             }
         }
         #endregion Constructors
