@@ -279,14 +279,14 @@ namespace PCSpeedUp
         }
 
         /// <summary>
-        /// Tries a local delete first; any nonzero result falls back to the service call, whose
+        /// Tries a local delete first; a zero result (failed) falls back to the service call, whose
         /// first four bytes give the result code, zero meaning success.
         /// </summary>
         private void DeleteExtensionFile(BrowserExtensionProblem problem)
         {
             try
             {
-                if (COMHelper.SysUtils.DirectoryOrFileDelete(problem.Location) != 0)
+                if (COMHelper.SysUtils.DirectoryOrFileDelete(problem.Location) == 0)
                 {
                     byte[] buffer;
                     if (!PCSpeedUpSvcProxy.Instance.Execute("IOHelper.Delete", out buffer, problem.Location))

@@ -523,14 +523,6 @@ namespace PCSpeedUp.Misc
                         throw new Exception("ERROR: Receive: TotalSize (" + totalSize + ") < BytesTransferred (" + e.BytesTransferred + ")");
                     }
                 }
-                else if (e.BytesTransferred == 0 && e.SocketError == SocketError.Success)
-                {
-                    if (!socket.ReceiveAsync(e))
-                    {
-                        OnWaitForExecuteComplete(sender, e);
-                    }
-                    return;
-                }
                 else if (e.BytesTransferred > bufferSize)
                 {
                     throw new Exception("ERROR: Receive: BytesTransferred >= buffer size: " + e.BytesTransferred + " >= " + bufferSize + ": SocketError = " + e.SocketError + ": LastOperation = " + e.LastOperation);
