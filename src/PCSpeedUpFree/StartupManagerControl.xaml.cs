@@ -370,7 +370,10 @@ namespace PCSpeedUpFree
                                                 string restorePointsPath = Path.Combine(App.RestorePointsPath, selectedItem.Name + "-" + selectedItem.ID + ".lnk");
                                                 string targetPath = Path.Combine(selectedItem.Path, selectedItem.Name);
 
-                                                FileHelper.FileCopy(restorePointsPath, targetPath, true);
+                                                if (!FileHelper.FileCopy(restorePointsPath, targetPath, true))
+                                                {
+                                                    throw new Exception("Can't restore shortcut: " + targetPath);
+                                                }
                                             }
                                             else
                                             {
@@ -398,8 +401,10 @@ namespace PCSpeedUpFree
                                                 // The copy comes before the delete, so a failed copy
                                                 // throws before the only copy of the shortcut is
                                                 // removed.
-                                                FileHelper.FileCopy(sourcePath, restorePointsPath, true);
-                                                FileHelper.Delete(sourcePath);
+                                                if (!FileHelper.FileCopy(sourcePath, restorePointsPath, true) || !FileHelper.Delete(sourcePath))
+                                                {
+                                                    throw new Exception("Can't remove shortcut: " + sourcePath);
+                                                }
                                             }
                                         }
                                         else
@@ -427,6 +432,7 @@ namespace PCSpeedUpFree
                                 // succeeded. In the catch below, selectedItem.Action is still the
                                 // old value used for the rollback.
                                 selectedItem.Action = newActionType;
+                                selectedItem.UseDefaultAction = false;
                                 selectedItem.Refresh();
 
                                 tbApplicationStatus.Text = selectedItem.ActionString;
