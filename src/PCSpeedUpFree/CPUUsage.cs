@@ -329,10 +329,11 @@ namespace PCSpeedUpFree
 
             double ret2;
             // Double.MaxValue marks that no earlier sample exists, so the first call publishes 0
-            // instead of a difference.
+            // instead of a difference and keeps the counter as the baseline.
             if (this.lastNetworkUsage == Double.MaxValue)
             {
-                this.lastNetworkUsage = ret2 = 0;
+                ret2 = 0;
+                this.lastNetworkUsage = ret;
             }
             else
             {

@@ -213,6 +213,8 @@ namespace PCSpeedUpFree
             try
             {
                 ProgramSettings.CheckApplicationUpdated();
+                // The upgrade may have reset MeasureBoottime after the settings control read it.
+                settingsControl.chbMeasureBoottime.IsChecked = ProgramSettings.IsMeasuringBoottime();
 
                 // Takes the first five characters of App.Version, e.g. "2.0.2015.1" shows as
                 // "2.0.2"; a version shorter than five characters throws here and the rest of the

@@ -19,10 +19,12 @@ namespace SlLauncher
         public static void Main()
         {
             AppHost host = AppHost.Start(typeof(PCSpeedUpFree.App));
-            // The app's own threads (CPU polling) never end, so the process ends with the window.
+            // The app's own threads (CPU polling) never end, so the process ends with the window, a moment later as
+            // sllauncher's teardown: work in flight, such as the error report the app sends on its way out, gets through.
             new Thread(() =>
             {
                 host.WaitForExit(Timeout.InfiniteTimeSpan);
+                Thread.Sleep(1000);
                 Environment.Exit(0);
             }) { IsBackground = true }.Start();
 
@@ -43,8 +45,7 @@ namespace SlLauncher
             }
             if (!host.HasExited)
                 host.Invoke(() => Application.Current.MainWindow.Close());
-            host.WaitForExit(Timeout.InfiniteTimeSpan);
-            Environment.Exit(0);
+            Thread.Sleep(Timeout.Infinite);
         }
 
         private static void Run(string[] words)
@@ -82,7 +83,7 @@ namespace SlLauncher
 
         private static void Show(UIElement el, int depth)
         {
-            if (el == null || el.Visibility == Visibility.Collapsed)
+            if (el == null || el.Visibility == Visibility.Collapsed || el.Opacity == 0)
                 return;
             string indent = new string(' ', depth * 2);
             string name = ((FrameworkElement)el).Name;
@@ -100,6 +101,11 @@ namespace SlLauncher
 
         private static string Describe(object o)
         {
+            Window window = Application.Current.MainWindow;
+            if (o == window.Content)
+                return " window=" + window.WindowState + " drags=" + window.DragMoveCount;
+            if (o is ComponentArt.Silverlight.DataVisualization.Charting.XYChart)
+                return Chart((ComponentArt.Silverlight.DataVisualization.Charting.XYChart)o);
             if (o is TextBlock)
                 return " \"" + ((TextBlock)o).Text + "\"";
             if (o is ToggleButton)
@@ -116,7 +122,23 @@ namespace SlLauncher
             }
             if (o is DataGrid)
                 return " selected=" + ((DataGrid)o).SelectedIndex + " columns:" + string.Join(" |", ((DataGrid)o).Columns.Select(c => Text(c.Header)));
-            return "";
+            // An element moved from its place (e.g. a highlight) shows its offset.
+            TranslateTransform move = o is UIElement ? ((UIElement)o).RenderTransform as TranslateTransform : null;
+            return move == null ? "" : string.Format(CultureInfo.InvariantCulture, " at {0},{1}", move.X, move.Y);
+        }
+
+        // The X range and the points (XPath=YPath of the first series) the chart holds.
+        private static string Chart(ComponentArt.Silverlight.DataVisualization.Charting.XYChart chart)
+        {
+            IEnumerable items = chart.DataSource as IEnumerable ?? new object[0];
+            string y = chart.Series.Count > 0 ? chart.Series[0].YPath : null;
+            return " range=" + Value(chart.ActualXRangeStart) + ".." + Value(chart.ActualXRangeEnd) + " data:" + string.Join(" |", items.Cast<object>()
+                .Select(i => " " + Value(i.GetType().GetProperty(chart.XPath).GetValue(i)) + "=" + Value(y == null ? null : i.GetType().GetProperty(y).GetValue(i))));
+        }
+
+        private static string Value(object o)
+        {
+            return o is DateTime ? ((DateTime)o).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : Convert.ToString(o, CultureInfo.InvariantCulture);
         }
 
         private static string Text(object o)
