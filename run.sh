@@ -10,11 +10,13 @@ done
 
 root="$(realpath -m "${PCSU_MACHINE_ROOT:-$HOME/.pcsu-machine}")"
 app="$PWD/stubs/sllauncher/bin/Debug/net10.0"
-# The installer's value: the install folder, which holds App.config.
+# As the installer did: App.config with this installation's UniqueID in the install folder, which the install key names.
 key="$root/registry/HKEY_LOCAL_MACHINE/SOFTWARE/Rallarix Limited/PC Speed Up"
 if [ ! -f "$key/ApplicationPath.value" ]; then
-    mkdir -p "$key"
-    printf 'String\n%s\n' "$app" > "$key/ApplicationPath.value"
+    install="$root/Program Files/PC Speed Up"
+    mkdir -p "$key" "$install"
+    sed "s/\"UniqueID\" value=\"\"/\"UniqueID\" value=\"$(cat /proc/sys/kernel/random/uuid)\"/" src/PCSpeedUpFree/App.config > "$install/App.config"
+    printf 'String\n%s\n' "$install" > "$key/ApplicationPath.value"
 fi
 
 dotnet stubs/PCSUService/bin/Debug/net10.0/PCSUService.dll > "$root/PCSUService.log" 2>&1 &
