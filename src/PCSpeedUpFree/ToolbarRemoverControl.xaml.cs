@@ -36,7 +36,7 @@ namespace PCSpeedUpFree
 
         /// <summary>
         /// Runs ProblemsFixer on the selected entries behind the busy overlay, then counts the
-        /// toolbars with a removed part into the ToolbarsRemoved setting and the dashboard.
+        /// toolbars with a part removed by this run into the ToolbarsRemoved setting and the dashboard.
         /// </summary>
         private void btnRemove_Click(object sender, RoutedEventArgs e)
         {
@@ -46,6 +46,7 @@ namespace PCSpeedUpFree
             grdLoad.Visibility = Visibility.Visible;
             btnRemove.Visibility = Visibility.Collapsed;
             BusyIndicatorAnim.Begin();
+            string[] removedBefore = toolbars.Where(t => t.Status == StringLangs.Fixed).Select(t => t.Name).ToArray();
 
             // The statuses ProblemsFixer writes come in the UI language.
             CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
@@ -62,7 +63,7 @@ namespace PCSpeedUpFree
                 {
                     if (args.Error != null)
                         Logger.Instance.LogAndReportException(args.Error);
-                    int removed = toolbars.Where(t => t.Status == StringLangs.Fixed).Select(t => t.Name).Distinct().Count();
+                    int removed = toolbars.Where(t => t.Status == StringLangs.Fixed).Select(t => t.Name).Except(removedBefore).Count();
                     foreach (BrowserExtensionProblem t in toolbars.Where(t => t.Status == StringLangs.Fixed))
                         t.IsSelected = false;
                     string total = (int.Parse(DB.GetSettingValue("ToolbarsRemoved", "0")) + removed).ToString();

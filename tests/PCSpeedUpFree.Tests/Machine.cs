@@ -76,7 +76,7 @@ namespace PCSpeedUpFree.Tests
             get { return Path.Combine(Root, "ProgramData/PCSpeedUp", Environment.UserName, "PCSpeedUp.db"); }
         }
 
-        public string Query(string sql)
+        public string Query(string sql, params object[] values)
         {
             if (!File.Exists(DbPath))
                 return null;
@@ -85,6 +85,8 @@ namespace PCSpeedUpFree.Tests
                 db.Open();
                 SqliteCommand command = db.CreateCommand();
                 command.CommandText = sql;
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
                 using (SqliteDataReader reader = command.ExecuteReader())
                     return reader.Read() && !reader.IsDBNull(0) ? Convert.ToString(reader.GetValue(0), CultureInfo.InvariantCulture) : null;
             }

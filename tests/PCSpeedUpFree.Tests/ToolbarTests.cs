@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using WindowsStandIn;
@@ -88,6 +89,43 @@ namespace PCSpeedUpFree.Tests
                     Assert.Equal("1", machine.Query("SELECT Value FROM Settings WHERE Name='ToolbarsRemoved'"));
                     app.Click("hbDashboard");
                     Assert.Contains("countToolbarRemoved \"1\"", app.Show());
+                }
+            }
+        }
+
+        // Issue 12, J11: with Chrome running the first Remove takes ASK and Babylon and keeps Brothersoft's Chrome
+        // entries; once Chrome has ended the second takes those and counts only Brothersoft (it counted all three again).
+        [Fact]
+        public void RemoverCountsEachToolbarOnce()
+        {
+            using (Machine machine = new Machine())
+            {
+                string bhos = Babylon + @"Explorer\Browser Helper Objects\";
+                machine.SetValue(bhos + "{D4027C7F-154A-4066-A1AD-4243D8127440}", "NoExplorer", "DWord", "1");
+                machine.SetValue(bhos + "{2EECD738-5844-4a99-B4B6-146BF802613B}", "NoExplorer", "DWord", "1");
+                string brothersoft = @"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Google\Chrome\Extensions\bhnjjbcnbmjmhgpliahlamecmbejpaol";
+                string crx = machine.RootPath("brothersoft.crx");
+                File.WriteAllText(crx, "");
+                machine.SetValue(brothersoft, "path", "String", crx);
+                File.Copy("/bin/sleep", machine.RootPath("chrome"));
+                using (Process chrome = Process.Start(machine.RootPath("chrome"), "600"))
+                using (LauncherProcess app = machine.Start())
+                {
+                    app.WaitFor("Version 1.0.0");
+                    app.Click("hbToolbarRemover");
+                    app.WaitFor("Brothersoft Toolbar");
+                    app.Click("btnRemove");
+                    app.WaitFor("Button btnRemove");
+                    Assert.True(RegistryStore.KeyExists(brothersoft));
+                    Assert.Equal("2", machine.Query("SELECT Value FROM Settings WHERE Name='ToolbarsRemoved'"));
+                    chrome.Kill();
+                    chrome.WaitForExit();
+                    app.Click("btnRemove");
+                    app.WaitFor("Button btnRemove");
+                    Assert.False(RegistryStore.KeyExists(brothersoft));
+                    Assert.Equal("3", machine.Query("SELECT Value FROM Settings WHERE Name='ToolbarsRemoved'"));
+                    app.Click("hbDashboard");
+                    Assert.Contains("countToolbarRemoved \"3\"", app.Show());
                 }
             }
         }
