@@ -15,7 +15,8 @@ namespace PCSpeedUpFree.Tests
         // The end of the version text, which MainPage_Loaded sets (in any language).
         private const string Loaded = " 1.0.0\"";
 
-        // J1: a second start while one runs closes at once; with the service stopped the app says so and closes.
+        // J1: the start is logged; a second start while one runs closes at once; with the service stopped the app says
+        // so and closes.
         [Fact]
         public void J1SecondStartAndNoServiceClose()
         {
@@ -23,6 +24,7 @@ namespace PCSpeedUpFree.Tests
             using (LauncherProcess first = machine.Start())
             {
                 first.WaitFor(Loaded);
+                Assert.Contains("applicationStart", machine.AppLog);
                 using (machine.Start())
                     Assert.True(Until(() => Regex.IsMatch(machine.AppLog, @"already running\.\.\. Closing current instance</I>\s*<I>[^<]*---x---")));
                 Assert.Contains("MainPage", first.Show());

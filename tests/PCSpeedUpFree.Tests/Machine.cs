@@ -20,7 +20,7 @@ namespace PCSpeedUpFree.Tests
         private readonly List<Process> processes = new List<Process>();
         private readonly Process service;
 
-        public Machine(bool service = true)
+        public Machine()
         {
             Root = Path.Combine(Path.GetTempPath(), "pcsu-test-" + Guid.NewGuid().ToString("N"));
             try
@@ -32,8 +32,7 @@ namespace PCSpeedUpFree.Tests
                 string documents = RootPath("Users/" + Environment.UserName + "/Documents/x").TrimEnd('x', '/');
                 File.WriteAllText(RootPath("xdg/user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + documents + "\"\n");
                 Environment.SetEnvironmentVariable("PCSU_MACHINE_ROOT", Root);
-                if (service)
-                    this.service = Run("PCSUService", 4522);
+                service = Run("PCSUService", 4522);
                 Run("WebServices", 4580);
             }
             catch

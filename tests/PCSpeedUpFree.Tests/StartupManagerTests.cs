@@ -140,7 +140,7 @@ namespace PCSpeedUpFree.Tests
             {
                 File.WriteAllText(machine.RootPath("webservices/startup-actions.tsv"), string.Concat(Enumerable.Repeat(Hash + "\t0\n", 3)) + Hash + "\t1\n");
                 Download(machine);
-                Assert.Equal("3", machine.Query("SELECT Count FROM ApplicationsActions WHERE FileHash='" + Hash + "' AND Action=0"));
+                Assert.Equal("3", machine.Query("SELECT Count FROM ApplicationsActions WHERE FileHash=@p0 AND Action=0", Hash));
                 Assert.Equal("0", machine.Query("SELECT DefaultAction FROM Startups WHERE ValueName='Sample Updater'"));
                 using (LauncherProcess app = machine.Start())
                 {
@@ -228,14 +228,16 @@ namespace PCSpeedUpFree.Tests
             app.Click("ApplyBtn");
         }
 
-        // A first start, whose load downloads the actions and details (J7); quits once Startups holds them.
+        // A first start, whose load downloads the actions and details (J7); quits once Startups holds them and both
+        // downloads are marked done.
         private static void Download(Machine machine)
         {
             using (LauncherProcess app = machine.Start())
             {
                 Open(app);
                 Until(() => machine.Query("SELECT Hints FROM Startups WHERE ValueName='Sample Updater'") == "012"
-                    && machine.Query("SELECT Value FROM Settings WHERE Name='LastStartupDataCheck'") != null);
+                    && machine.Query("SELECT Value FROM Settings WHERE Name='LastStartupDataCheck'") != null
+                    && machine.Query("SELECT Value FROM Settings WHERE Name='LastStartupDetailsCheck'") != null);
                 Assert.True(app.Quit());
             }
         }
