@@ -68,11 +68,6 @@ namespace System.Windows.Media.Animation
             get { return new RepeatBehavior(2); }
         }
 
-        public bool HasCount
-        {
-            get { return kind == 0; }
-        }
-
         public bool HasDuration
         {
             get { return kind == 1; }

@@ -119,11 +119,7 @@ namespace System.Windows
 
     public enum MessageBoxResult
     {
-        None = 0,
-        OK = 1,
-        Cancel = 2,
-        Yes = 6,
-        No = 7
+        OK = 1
     }
 
     public sealed class MessageBox
@@ -139,8 +135,6 @@ namespace System.Windows
 
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            lock (AppHost.Messages)
-                AppHost.Messages.Add(messageBoxText);
             Console.WriteLine("[MessageBox] " + (string.IsNullOrEmpty(caption) ? "" : caption + ": ") + messageBoxText);
             return MessageBoxResult.OK;
         }

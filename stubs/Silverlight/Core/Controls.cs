@@ -56,7 +56,6 @@ namespace System.Windows.Controls
         public double FontSize { get; set; } = 11;
         public FontWeight FontWeight { get; set; } = FontWeights.Normal;
         public FontStyle FontStyle { get; set; }
-        public HorizontalAlignment HorizontalContentAlignment { get; set; }
         public VerticalAlignment VerticalContentAlignment { get; set; }
     }
 
@@ -390,7 +389,6 @@ namespace System.Windows.Controls
     {
         public static readonly DependencyProperty ToolTipProperty = DependencyProperty.RegisterAttached("ToolTip", typeof(object), typeof(ToolTipService), null);
 
-        public static object GetToolTip(DependencyObject element) { return element.GetValue(ToolTipProperty); }
         public static void SetToolTip(DependencyObject element, object value) { element.SetValue(ToolTipProperty, value); }
     }
 }

@@ -137,13 +137,6 @@ namespace System.Windows
             Changed(dp, old);
         }
 
-        public void ClearValue(DependencyProperty dp)
-        {
-            object old = GetValue(dp);
-            values.Remove(dp);
-            Changed(dp, old);
-        }
-
         internal void SetAnimatedValue(DependencyProperty dp, object value)
         {
             object old = GetValue(dp);

@@ -114,20 +114,6 @@ namespace System.Windows
             Bubble(e, el => el.MouseLeftButtonUp);
         }
 
-        public void RaiseMouseRightButtonDown(MouseButtonEventArgs e)
-        {
-            Bubble(e, el => el.MouseRightButtonDown);
-        }
-
-        public void RaiseKeyDown(KeyEventArgs e)
-        {
-            e.OriginalSource = this;
-            AppHost.Guard(() =>
-            {
-                for (UIElement el = this; el != null && !e.Handled; el = (el as FrameworkElement)?.Parent as UIElement)
-                    el.KeyDown?.Invoke(el, e);
-            });
-        }
 
         private void Bubble(MouseButtonEventArgs e, Func<UIElement, MouseButtonEventHandler> handler)
         {
@@ -202,11 +188,6 @@ namespace System.Windows
 
         // Nothing is laid out.
         public double ActualWidth
-        {
-            get { return 0; }
-        }
-
-        public double ActualHeight
         {
             get { return 0; }
         }

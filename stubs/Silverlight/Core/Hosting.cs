@@ -1,7 +1,6 @@
 // Stand-in for the Silverlight 5 out-of-browser host's runtime part (not a Silverlight API): AppHost runs an app
-// on its own UI thread as sllauncher did, and keeps what MessageBox.Show displayed.
+// on its own UI thread as sllauncher did.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -21,9 +20,6 @@ namespace System.Windows.Hosting
         private AppHost()
         {
         }
-
-        // Every text MessageBox.Show displayed, in order.
-        public static List<string> Messages { get; } = new List<string>();
 
         public Application App { get; private set; }
 

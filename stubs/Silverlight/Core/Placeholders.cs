@@ -18,10 +18,6 @@ namespace System.Windows.Browser
 {
     public static class HtmlPage
     {
-        public static bool IsEnabled
-        {
-            get { return false; }
-        }
     }
 }
 
