@@ -36,14 +36,18 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J2: a stored Version other than the app's gets the upgrade steps (the index back, MeasureBoottime True) and the new Version.
+        // J2: a stored Version other than the app's gets the upgrade steps (the index back, MeasureBoottime True) and the new Version;
+        // the id and first run stored on the first start stay though the config has no UniqueID (a new id reset both).
         [Fact]
         public void J2UpgradeStepsOnVersionChange()
         {
             using (Machine machine = Started(app => { }))
             {
+                const string Ids = "SELECT group_concat(Value) FROM Settings WHERE Name IN ('UniqueID', 'FirstRun')";
+                string ids = machine.Query(Ids);
                 Exec(machine, "DROP INDEX IDX_STARTUPS_UQ1; UPDATE Settings SET Value=@p0 WHERE Name='Version'; UPDATE Settings SET Value='False' WHERE Name='MeasureBoottime';", "0.9.0.0");
                 Run(machine, app => { });
+                Assert.Equal(ids, machine.Query(Ids));
                 Assert.Equal("1.0.0.0", machine.Query("SELECT Value FROM Settings WHERE Name='Version'"));
                 Assert.Equal("True", machine.Query("SELECT Value FROM Settings WHERE Name='MeasureBoottime'"));
                 Assert.NotNull(machine.Query("SELECT name FROM sqlite_master WHERE name='IDX_STARTUPS_UQ1'"));
@@ -185,9 +189,9 @@ namespace PCSpeedUpFree.Tests
         {
             using (Machine machine = new Machine())
             {
-                // As the installer: an id of its own, so the first run stays.
+                // An id of its own added after the empty one: the later value counts (the repeated key stopped the load).
                 string config = machine.RootPath("Program Files/PC Speed Up/App.config");
-                File.WriteAllText(config, File.ReadAllText(config).Replace("key=\"UniqueID\" value=\"\"", "key=\"UniqueID\" value=\"u-16\""));
+                File.WriteAllText(config, File.ReadAllText(config).Replace("\"UniqueID\" value=\"\" />", "\"UniqueID\" value=\"\" /><add key=\"UniqueID\" value=\"u-16\" />"));
                 string events = machine.RootPath("ProgramData/PCSpeedUp/" + Environment.UserName + "/Events.log");
                 Run(machine, app => app.Click("hbSettings"));
                 Assert.Contains("; Settings: </U>", machine.AppLog);

@@ -1,5 +1,10 @@
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using PCSpeedUp.Database;
+using PCSpeedUp.Misc;
 using Xunit;
 
 namespace PCSpeedUpFree.Tests
@@ -47,6 +52,44 @@ namespace PCSpeedUpFree.Tests
             Assert.Null(DB.ExecuteScalar("SELECT x FROM NoSuchTable", false));
             Assert.Contains("RetVal=-1: SQLite Error 1: 'no such table: NoSuchTable'", machine.AppLog);
             Assert.Equal("2", DB.ExecuteScalar("SELECT 1 + 1"));
+        }
+    }
+
+    // The proxy against a service on its port that sends a reply in pieces, as a connection may deliver it.
+    public class ServiceReplyTests
+    {
+        // A header split over two reads and then a payload over two more is put together (the later piece was read from
+        // the buffer's start); a connection closed before the reply's end gives no result (its part was taken as one).
+        [Fact]
+        public void SplitReplyJoinedAndCutReplyRefused()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 4522);
+            listener.Start();
+            try
+            {
+                Task service = Task.Run(() =>
+                {
+                    using (Socket client = listener.AcceptSocket())
+                    {
+                        foreach (byte[] piece in new[] { new byte[] { 10, 0 }, new byte[] { 0, 0, 1, 2, 3 }, new byte[] { 4, 5, 6 }, new byte[] { 10, 0, 0, 0, 1, 2, 3 } })
+                        {
+                            Thread.Sleep(300);
+                            client.Send(piece);
+                        }
+                        Thread.Sleep(300);
+                    }
+                });
+                byte[] reply;
+                Assert.True(PCSpeedUpSvcProxy.Instance.Execute("Ping", out reply));
+                Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, reply);
+                Assert.False(PCSpeedUpSvcProxy.Instance.Execute("Ping", out reply));
+                service.Wait();
+            }
+            finally
+            {
+                PCSpeedUpSvcProxy.Instance.Disconnect();
+                listener.Stop();
+            }
         }
     }
 }

@@ -248,10 +248,10 @@ namespace PCSpeedUp.Database
                     }
                     else
                     {
-                        Logger.Instance.LogMessage(string.Format("Duplicate column name {0}, reading the result from query [{1}], renaming the column as {2}.", c.Name, commandText, c.Name +c.DataType.ToString() + c.SqlType), Logger.MessageType.Error);
-                        // A repeated name gets a key made from the name plus its data type and SQL
-                        // type; a later column that forms the same key would make Add throw.
-                        this.columnIndexes.Add(c.Name+c.DataType.ToString()+c.SqlType, i++);
+                        Logger.Instance.LogMessage(string.Format("Duplicate column name {0}, reading the result from query [{1}], renaming the column as {2}.", c.Name, commandText, c.Name +c.DataType.ToString() + c.SqlType + i), Logger.MessageType.Error);
+                        // A repeated name gets a key made from the name, its data type, SQL type
+                        // and position, so a third column of the same name and types gets its own.
+                        this.columnIndexes.Add(c.Name+c.DataType.ToString()+c.SqlType+i, i++);
                     }
 
                 }
@@ -359,7 +359,7 @@ namespace PCSpeedUp.Database
         {
             // Free space comes first, then the total in brackets. For example, 53687091200 free of
             // 107374182400 total prints "C: 50.0 (100.0) GB".
-            return string.Format("{0}: {2:0.0} ({1:0.0}) GB", Name, FreeSize / 1024.0 / 1024.0/ 1024.0, TotalSize / 1024.0 / 1024.0/ 1024.0);
+            return string.Format("{0}: {1:0.0} ({2:0.0}) GB", Name, FreeSize / 1024.0 / 1024.0/ 1024.0, TotalSize / 1024.0 / 1024.0/ 1024.0);
         }
     }
     #endregion

@@ -19,16 +19,17 @@ namespace PCSpeedUp.Misc
             get
             {
                 // Double-checked locking: the outer test skips the lock after the first load, the
-                // inner one stops a second load. The dictionary is published before ReadSettings
-                // fills it, so another thread can see it part-filled.
+                // inner one stops a second load. The dictionary is published only after
+                // ReadSettings has filled it, so no thread sees it part-filled.
                 if (appSettings == null)
                 {
                     lock (lockObject)
                     {
                         if (appSettings == null)
                         {
-                            appSettings = new Dictionary<string, string>();
-                            ReadSettings();
+                            Dictionary<string, string> settings = new Dictionary<string, string>();
+                            ReadSettings(settings);
+                            appSettings = settings;
                         }
                     }
                 }
@@ -41,7 +42,7 @@ namespace PCSpeedUp.Misc
         /// The install folder is looked up in four registry values, in order; the first non-empty
         /// one wins.
         /// </summary>
-        private static void ReadSettings()
+        private static void ReadSettings(Dictionary<string, string> settings)
         {
             // try the product's ApplicationPath value
             string appAbsPath = (string)RegistryHelper.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Rallarix Limited\PC Speed Up",
@@ -64,9 +65,9 @@ namespace PCSpeedUp.Misc
 
                         if (string.IsNullOrEmpty(appAbsPath))
                         {
-                            // Only shows a message; ApplicationPath stays null and Path.Combine
-                            // then throws ArgumentNullException.
+                            // Shows a message and leaves the settings empty.
                             System.Windows.MessageBox.Show("ERROR: ApplicationPath is empty or missing");
+                            return;
                         }
                         else
                             ApplicationPath = appAbsPath.Substring(0, appAbsPath.LastIndexOf("\\"));
@@ -86,9 +87,9 @@ namespace PCSpeedUp.Misc
             string configurationSection = COMHelper.SysUtils.ReadLines(appConfigPath);
             if (string.IsNullOrEmpty(configurationSection))
             {
-                // Processing goes on after the message, so XmlReader.Create is handed an empty or
-                // null string.
+                // Shows a message and leaves the settings empty.
                 System.Windows.MessageBox.Show("ERROR: App.config is empty");
+                return;
             }
 
             System.Xml.XmlReader configReader = null;
@@ -107,9 +108,8 @@ namespace PCSpeedUp.Misc
                         string key = configReader.GetAttribute("key");
                         string val = configReader.GetAttribute("value");
 
-                        // A repeated key throws ArgumentException and ends the load, leaving the
-                        // settings part-filled.
-                        appSettings.Add(key, val);
+                        // A repeated key takes the later value.
+                        settings[key] = val;
                     }
                 }
             }

@@ -68,12 +68,12 @@ namespace PCSpeedUp.Misc
                 name = fullName;
             }
 
-            // Searched in the full path, so "dir.v2\file" gives the extension "v2\file"; with no
-            // dot, Extension stays null.
-            offset = fullName.LastIndexOf('.');
+            // Searched in the name alone, so "dir.v2\file" has no extension; with no dot,
+            // Extension stays null.
+            offset = name.LastIndexOf('.');
             if (offset > 0)
             {
-                extension = fullName.Substring(offset + 1);
+                extension = name.Substring(offset + 1);
             }
 
             // A missing or unparsable length falls back to asking COMHelper for the real file

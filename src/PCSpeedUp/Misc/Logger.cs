@@ -242,6 +242,7 @@ namespace PCSpeedUp.Misc
                 }
                 else
                 {
+                    ((Socket)e.UserToken).Close();
                     Logger.Instance.LogAndReportException(new Exception(e.SocketError.ToString()));
                 }
             }
@@ -490,7 +491,7 @@ namespace PCSpeedUp.Misc
                             int newLength = (int)Math.Min((long)(totalSize - 4), Math.Max((long)needed, (long)returnedValue.Length * 2));
                             Array.Resize(ref returnedValue, newLength);
                         }
-                        Buffer.BlockCopy(e.Buffer, 0, returnedValue, bufferOffset - 4, e.BytesTransferred);
+                        Buffer.BlockCopy(e.Buffer, e.Offset, returnedValue, bufferOffset - 4, e.BytesTransferred);
                     }
 
                     // The reply is complete only when the received count equals the declared
@@ -536,7 +537,8 @@ namespace PCSpeedUp.Misc
             {
                 Logger.Instance.LogAndReportException(ex);
                 // Releasing the event on failure keeps Execute from waiting forever. returnedValue
-                // may be null or partial at that point.
+                // is cleared so that a partial reply is not taken for a result.
+                returnedValue = null;
                 executeDone.Set();
             }
         }

@@ -15,11 +15,7 @@ namespace PCSpeedUp.Misc
         private bool redirectStandardOutput;
 
         public ProcessStartInfo() { }
-        /// <summary>
-        /// This overload stores nothing, so FileName stays null and a later Start would fail on
-        /// FileName.ToLower().
-        /// </summary>
-        public ProcessStartInfo(string fileName) { }
+        public ProcessStartInfo(string fileName) { this.fileName = fileName; }
         public ProcessStartInfo(string fileName, string arguments)
         {
             this.fileName = fileName;

@@ -137,7 +137,7 @@ namespace PCSpeedUp.Misc
         /// </summary>
         public static void ChangeValue(RegistryProblem problem)
         {
-            problem.OldValue = GetValue(problem.KeyName, problem.ValueName, null);
+            problem.OldValue = GetValue(problem.KeyName, problem.ValueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
             SetValue(problem.KeyName, problem.ValueName, problem.Value, problem.ValueKind);
         }
 
@@ -331,8 +331,8 @@ namespace PCSpeedUp.Misc
                                             value = ((string)value).Substring(0, ((string)value).Length - 1);
                                         }
                                         // DoNotExpandEnvironmentNames keeps the raw "%VAR%" text.
-                                        // The delete paths use it so an undo can restore the
-                                        // stored value unchanged.
+                                        // The delete and change paths use it so an undo can
+                                        // restore the stored value unchanged.
                                         if (options != RegistryValueOptions.DoNotExpandEnvironmentNames)
                                         {
                                             value = Environment.ExpandEnvironmentVariables((string)value);

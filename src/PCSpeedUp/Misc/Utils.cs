@@ -134,18 +134,19 @@ namespace PCSpeedUp.Misc
                 // Command untrimmed starts with quote
                 path = path.Trim('\"', ' ');
 
-                // Drops the last space-separated word and tests what remains, repeating until no
-                // space is left. For example, "C:\Program Files\App\app.exe -min" is tested as
-                // "C:\Program Files\App\app.exe", which exists, and the method returns true there.
-                // The shorter "C:\Program" is reached only if that longer test fails.
+                // Tests the whole string first, then drops the last space-separated word and tests
+                // what remains, repeating until no space is left. For example, "C:\Program
+                // Files\App\app.exe -min" is tested as "C:\Program Files\App\app.exe", which exists,
+                // and the method returns true there. The shorter "C:\Program" is reached only if that
+                // longer test fails.
                 while (path.Contains(" "))
                 {
-                    path = path.Substring(0, path.LastIndexOf(' ')).Trim('\"', ' ');
-
                     if (FileExists(path))
                     {
                         return true;
                     }
+
+                    path = path.Substring(0, path.LastIndexOf(' ')).Trim('\"', ' ');
                 }
 
                 // The string with no spaces left is tested last, after every longer prefix.
