@@ -139,10 +139,12 @@ namespace PCSpeedUpFree
         }
 
         private void Application_Startup(object sender, StartupEventArgs e) {
+            bool configuredID = false;
             try {
                 // TryGetValue writes null into UniqueID when the key is missing. In that case a
                 // new Guid is generated, so UniqueID is normally set before the database is read.
                 ConfigurationManager.AppSettings.TryGetValue("UniqueID", out UniqueID);
+                configuredID = !string.IsNullOrEmpty(UniqueID);
                 if (string.IsNullOrEmpty(UniqueID)) {
                     UniqueID = Guid.NewGuid().ToString();
                 }
@@ -234,16 +236,17 @@ namespace PCSpeedUpFree
             IsFirstTime = String.IsNullOrEmpty(settingUniqueID);
 
             // When the configured id differs from the stored one, the id is saved and FirstRun is
-            // reset to now (UTC). A changed id therefore restarts the first-run date.
-            if (!String.IsNullOrEmpty(UniqueID)) {
+            // reset to now (UTC). A changed id therefore restarts the first-run date. A new Guid is
+            // saved only on the first run.
+            if (!String.IsNullOrEmpty(UniqueID) && (configuredID || IsFirstTime)) {
                 if (settingUniqueID != UniqueID) {
                     DB.SetSettingValue("UniqueID", UniqueID);
                     DB.SetSettingValue("FirstRun", DateTime.UtcNow);
                 }
             }
             else {
-                // This branch is reached only when the config value is empty and the Guid fallback
-                // at the start also failed, so the stored id is used instead.
+                // This branch is reached when the config value is empty and the database already
+                // holds an id (or the Guid fallback at the start failed), so the stored id is used.
                 UniqueID = settingUniqueID;
             }
 

@@ -57,7 +57,9 @@ namespace PCSpeedUpFree
                 {
                     onUiThreadDelegate = delegate()
                     {
-                        this.__PropertyChangedDelegate(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                        System.ComponentModel.PropertyChangedEventHandler handler = this.__PropertyChangedDelegate;
+                        if (handler != null)
+                            handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                     };
                 }
                 this.UiThread(onUiThreadDelegate);

@@ -15,14 +15,15 @@ namespace PCSpeedUpFree
             Color color = (Color)value;
             RadialGradientBrush brush = new RadialGradientBrush();
             GradientStop firstStop = new GradientStop();
-            // The bound colour fills almost the whole radius, and the grey stop at offset 0 is
-            // moved past it by the brush, leaving only a thin rim at the edge.
+            // The bound colour fills almost the whole radius, and the grey stop at the edge leaves
+            // only a thin rim.
             firstStop.Offset = 0.982;
             firstStop.Color = color;
 
 
             GradientStop secondStop = new GradientStop();
             secondStop.Color = Color.FromArgb(255, 175, 178, 176);
+            secondStop.Offset = 1;
 
             brush.GradientStops.Add(firstStop);
             brush.GradientStops.Add(secondStop);

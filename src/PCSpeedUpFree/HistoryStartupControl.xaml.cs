@@ -180,7 +180,7 @@ namespace PCSpeedUpFree
                   obj.TimeCreated = DateTime.MinValue;
                 int times2;
                 if (int.TryParse(s[1], out times2))
-                  obj.BootTime = times2 / 1000;
+                  obj.BootTime = times2 / 1000.0;
                 else
                   obj.BootTime = -1;
                 int times3;
@@ -215,7 +215,7 @@ namespace PCSpeedUpFree
           // its midnight) are merged, and only with a boot time under 900 s. Entries that failed
           // to parse keep BootTime -1 and pass the time test, though an unparsed date
           // (DateTime.MinValue) passes the date test too.
-          if (minStartupEvent > listOfBoots[i].TimeCreated.Date && listOfBoots[i].BootTime < 900)
+          if (minStartupEvent.Date > listOfBoots[i].TimeCreated && listOfBoots[i].BootTime < 900)
           {
             App.CoordinateData.Add(new WindowsBoottime() { TimeCreated = listOfBoots[i].TimeCreated, BootTime = listOfBoots[i].BootTime });
           }

@@ -630,8 +630,8 @@ namespace PCSpeedUpFree
                 {
                     rTotalTimeBefore.Text = _preLastBoot != null ? "(" + Math.Round(_preLastBoot.UptimeAtIdle) + ")" : "";
                     rTotalTimeAfter.Text = " " + Math.Round(_lastBoot.UptimeAtIdle);
-                    tbYouCanSave.Text = StringLangs.YouCanSave.Replace("{SECONDS}", Math.Round(savedTime).ToString());
                 }
+                tbYouCanSave.Text = StringLangs.YouCanSave.Replace("{SECONDS}", Math.Round(savedTime).ToString());
             }
         }
 
@@ -688,6 +688,7 @@ namespace PCSpeedUpFree
                 {
                     Logger.Instance.LogException(e.Error);
                 }
+                ((logStartupAppsServicesSoapClient)sender).CloseAsync();
             }
             catch (Exception ex)
             {

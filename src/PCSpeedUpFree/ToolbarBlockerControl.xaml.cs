@@ -50,10 +50,11 @@ namespace PCSpeedUpFree
             catch (Exception e)
             {
                 Logger.Instance.LogAndReportException(e);
+                return;
             }
 
-            // This runs even when the command failed and the exception was caught above, so the
-            // slider and stored setting show the requested state.
+            // This runs only when the command succeeded, so the slider and stored setting show the
+            // state the service holds.
             this.toolbarBlockerSlider.Value = (command == "Start" ? 1 : 0);
 
             DB.SetSettingValue("ToolbarBlocker", command);
@@ -68,10 +69,10 @@ namespace PCSpeedUpFree
                 string value = DB.GetSettingValue("ToolbarBlocker");
                 double xpos = e.GetPosition(toolbarBlockerSlider).X;
 
-                // A click left of x=47 while stopped, or right of it while started, asks for the
-                // state already held, so only the click is logged. At exactly 47 neither test
-                // matches and the state toggles.
-                if (xpos < 47 && value == "Stop" || xpos > 47 && value == "Start")
+                // A click left of x=47 while stopped (or never started), or right of it while
+                // started, asks for the state already held, so only the click is logged. At exactly
+                // 47 neither test matches and the state toggles.
+                if (xpos < 47 && value != "Start" || xpos > 47 && value == "Start")
                 {
                     Utils.logUserEvent("ToolbarBlocker.Slider");
                     return;

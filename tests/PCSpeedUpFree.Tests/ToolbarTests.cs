@@ -42,8 +42,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // Issue 8: with the service gone the command fails; it is logged and the slider still switches (the service
-        // proxy took the closed connection's empty receive for "wait more", recursing until the stack overflowed).
+        // Issue 8: with the service gone the command fails; it is logged and the slider stays off (it switched though
+        // nothing was applied; the service proxy took the closed connection's empty receive for "wait more", recursing
+        // until the stack overflowed).
         [Fact]
         public void BlockerCommandFailureIsLogged()
         {
@@ -54,7 +55,7 @@ namespace PCSpeedUpFree.Tests
                 machine.StopService();
                 app.Click("hbToolbarBlocker");
                 app.Click("toolbarBlockerSlider", 80, 5);
-                Assert.Contains("toolbarBlockerSlider value=1", app.Show());
+                Assert.Contains("toolbarBlockerSlider value=0", app.Show());
                 Assert.Contains("ERROR: ToolbarBlocker.Start: Execute()", machine.AppLog);
             }
         }
