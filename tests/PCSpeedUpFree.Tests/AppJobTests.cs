@@ -9,16 +9,16 @@ using Xunit;
 
 namespace PCSpeedUpFree.Tests
 {
-    // Issue 9: the start, upgrade, dashboard, history, settings, window, error and usage-event jobs through the launcher.
+    // The start, upgrade, dashboard, history, settings, window, error and usage-event jobs through the launcher.
     public class AppJobTests
     {
         // The end of the version text, which MainPage_Loaded sets (in any language).
         private const string Loaded = " 1.0.0\"";
 
-        // J1: the start is logged; a second start while one runs closes at once; with the service stopped the app says
+        // The start is logged; a second start while one runs closes at once; with the service stopped the app says
         // so and closes.
         [Fact]
-        public void J1SecondStartAndNoServiceClose()
+        public void SecondStartAndNoServiceClose()
         {
             using (Machine machine = new Machine())
             using (LauncherProcess first = machine.Start())
@@ -36,10 +36,10 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J2: a stored Version other than the app's gets the upgrade steps (the index back, MeasureBoottime True) and the new Version;
+        // A stored Version other than the app's gets the upgrade steps (the index back, MeasureBoottime True) and the new Version;
         // the id and first run stored on the first start stay though the config has no UniqueID (a new id reset both).
         [Fact]
-        public void J2UpgradeStepsOnVersionChange()
+        public void UpgradeStepsOnVersionChange()
         {
             using (Machine machine = Started(app => { }))
             {
@@ -55,9 +55,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J3: the gauges show this machine's CPU and RAM, the last boot's time and the toolbar counters.
+        // The gauges show this machine's CPU and RAM, the last boot's time and the toolbar counters.
         [Fact]
-        public void J3DashboardShowsMachineValues()
+        public void DashboardShowsMachineValues()
         {
             using (Machine machine = Started(app => { }))
             {
@@ -77,10 +77,10 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J9: with no boots the history says so; with boots, as the service records them, the chart takes them and 1W
+        // With no boots the history says so; with boots, as the service records them, the chart takes them and 1W
         // moves the range to the last week (plus 48 h) through the animation.
         [Fact]
-        public void J9HistoryChartAndPresets()
+        public void HistoryChartAndPresets()
         {
             using (Machine machine = Started(app =>
             {
@@ -101,9 +101,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J12: a chosen language is stored, the texts and the rescanned startup manager come in it, and it stays after a restart.
+        // A chosen language is stored, the texts and the rescanned startup manager come in it, and it stays after a restart.
         [Fact]
-        public void J12LanguageSwitchesAndStays()
+        public void LanguageSwitchesAndStays()
         {
             using (Machine machine = new Machine())
             {
@@ -124,9 +124,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J13: the box shows the setting as the upgrade left it (it showed the value from before), a click stores False.
+        // The box shows the setting as the upgrade left it (it showed the value from before), a click stores False.
         [Fact]
-        public void J13MeasureBoottimeBoxStoresSetting()
+        public void MeasureBoottimeBoxStoresSetting()
         {
             using (Machine machine = new Machine())
             {
@@ -145,9 +145,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J14: minimize and a drag reach the window; exit closes it with the exit line in App.log.
+        // Minimize and a drag reach the window; exit closes it with the exit line in App.log.
         [Fact]
-        public void J14MinimizeDragExit()
+        public void MinimizeDragExit()
         {
             using (Machine machine = new Machine())
             using (LauncherProcess app = machine.Start())
@@ -161,10 +161,10 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J15: a boot whose time does not parse leaves the presets on an empty range; 1W then throws unhandled: the
+        // A boot whose time does not parse leaves the presets on an empty range; 1W then throws unhandled: the
         // message shows, App.log has it, the web services keep the report and the app closes.
         [Fact]
-        public void J15UnhandledErrorShownLoggedReported()
+        public void UnhandledErrorShownLoggedReported()
         {
             using (Machine machine = Started(app => { }))
             {
@@ -183,9 +183,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J16: a user event goes to App.log and to the service's HTTP.Send; over 30 days after the first run only to App.log.
+        // A user event goes to App.log and to the service's HTTP.Send; over 30 days after the first run only to App.log.
         [Fact]
-        public void J16UsageEventsLoggedAndSent()
+        public void UsageEventsLoggedAndSent()
         {
             using (Machine machine = new Machine())
             {

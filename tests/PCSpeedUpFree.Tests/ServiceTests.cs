@@ -19,7 +19,7 @@ namespace PCSpeedUpFree.Tests
             machine = app.Machine;
         }
 
-        // Issue 3: DB.cs through SQLiteDatabase and the service creates the schema, inserts rows and gets their IDs back.
+        // DB.cs through SQLiteDatabase and the service creates the schema, inserts rows and gets their IDs back.
         [Fact]
         public void DbCreatesSchemaAndGetsIds()
         {

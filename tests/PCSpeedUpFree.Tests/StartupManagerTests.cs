@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PCSpeedUpFree.Tests
 {
-    // Issue 7: the startup manager (J4-J8) on a machine with a Run value and a Startup shortcut, both under a folder
+    // The startup manager on a machine with a Run value and a Startup shortcut, both under a folder
     // whose name holds an apostrophe (it was escaped twice on its way to SQL, and such entries were hidden).
     public class StartupManagerTests
     {
@@ -18,10 +18,10 @@ namespace PCSpeedUpFree.Tests
         private static readonly string Startup = "Users/" + Environment.UserName + "/AppData/Roaming/Microsoft/Windows/Start Menu/Programs/Startup/";
         private static readonly string RestorePoints = "Users/" + Environment.UserName + "/Documents/PCSpeedUp/RestorePoints";
 
-        // J4: both entries are listed with name, status and time (as text, not the raw number); a row shows its
+        // Both entries are listed with name, status and time (as text, not the raw number); a row shows its
         // details and the pie; the shortcut is backed up.
         [Fact]
-        public void J4ScanListsAndShowsEntries()
+        public void ScanListsAndShowsEntries()
         {
             using (Machine machine = Seed(new Machine()))
             using (LauncherProcess app = machine.Start())
@@ -38,10 +38,10 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J5: Pause removes the Run value, Delay backs up and deletes the shortcut, Run puts both back; the caption,
+        // Pause removes the Run value, Delay backs up and deletes the shortcut, Run puts both back; the caption,
         // totals, dashboard and Startups follow.
         [Fact]
-        public void J5ApplyChangesEntries()
+        public void ApplyChangesEntries()
         {
             using (Machine machine = Seed(new Machine()))
             using (LauncherProcess app = machine.Start())
@@ -71,9 +71,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J5: a shortcut whose backup cannot be written is kept and its change rolled back (it was deleted, with no backup).
+        // A shortcut whose backup cannot be written is kept and its change rolled back (it was deleted, with no backup).
         [Fact]
-        public void J5FailedShortcutBackupRollsBack()
+        public void FailedShortcutBackupRollsBack()
         {
             using (Machine machine = Seed(new Machine()))
             using (LauncherProcess app = machine.Start())
@@ -89,10 +89,10 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J5: a Run the service cannot write is rolled back to the Pause applied before, still the user's choice
+        // A Run the service cannot write is rolled back to the Pause applied before, still the user's choice
         // (the rollback marked it a default, so it was no longer sent).
         [Fact]
-        public void J5FailedRestoreKeepsUsersChoice()
+        public void FailedRestoreKeepsUsersChoice()
         {
             using (Machine machine = Seed(new Machine()))
             using (LauncherProcess app = machine.Start())
@@ -110,9 +110,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J6: Yes, No and I don't know move the highlight onto the actions the hints give (0 Run, 1 Pause, 2 Delay).
+        // Yes, No and I don't know move the highlight onto the actions the hints give (0 Run, 1 Pause, 2 Delay).
         [Fact]
-        public void J6AnswersMoveHighlight()
+        public void AnswersMoveHighlight()
         {
             using (Machine machine = Seed(new Machine()))
             {
@@ -132,9 +132,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J7: other users' actions and the details are downloaded into the DB and shown on the next load.
+        // Other users' actions and the details are downloaded into the DB and shown on the next load.
         [Fact]
-        public void J7DownloadShownOnNextLoad()
+        public void DownloadShownOnNextLoad()
         {
             using (Machine machine = Seed(new Machine()))
             {
@@ -155,9 +155,9 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // J8: the user's choices are sent to the web services at the next start.
+        // The user's choices are sent to the web services at the next start.
         [Fact]
-        public void J8ChoicesSentAtStart()
+        public void ChoicesSentAtStart()
         {
             using (Machine machine = Seed(new Machine()))
             {
@@ -228,7 +228,7 @@ namespace PCSpeedUpFree.Tests
             app.Click("ApplyBtn");
         }
 
-        // A first start, whose load downloads the actions and details (J7); quits once Startups holds them and both
+        // A first start, whose load downloads the actions and details; quits once Startups holds them and both
         // downloads are marked done.
         private static void Download(Machine machine)
         {

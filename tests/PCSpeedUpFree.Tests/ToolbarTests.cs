@@ -14,7 +14,7 @@ namespace PCSpeedUpFree.Tests
         private const string Chrome = @"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Google\Chrome\Extensions\dhkplhfnhceodhffomolpfigojocbpcb";
         private static readonly string Profile = "Users/" + Environment.UserName + "/AppData/Roaming/Mozilla/Firefox/Profiles/p1.default/extensions/";
 
-        // Issue 8, J10: a click on the slider's other side starts the blocker in the service; a listed toolbar that then
+        // A click on the slider's other side starts the blocker in the service; a listed toolbar that then
         // appears in the registry is removed and counted on the page and the dashboard; a click on the off side stops it.
         [Fact]
         public void BlockerSwitchesAndBlocks()
@@ -42,7 +42,7 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // Issue 8: with the service gone the command fails; it is logged and the slider stays off (it switched though
+        // With the service gone the command fails; it is logged and the slider stays off (it switched though
         // nothing was applied; the service proxy took the closed connection's empty receive for "wait more", recursing
         // until the stack overflowed).
         [Fact]
@@ -60,7 +60,7 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // Issue 8, J11: the silent scan lists the toolbar's IE, Chrome, Firefox and uninstaller entries selected; Remove
+        // The silent scan lists the toolbar's IE, Chrome, Firefox and uninstaller entries selected; Remove
         // runs the uninstaller through the service, takes the entries away, marks them Fixed and counts the toolbar.
         [Fact]
         public void RemoverFindsAndRemovesToolbar()
@@ -94,7 +94,7 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // Issue 12, J11: with Chrome running the first Remove takes ASK and Babylon and keeps Brothersoft's Chrome
+        // With Chrome running the first Remove takes ASK and Babylon and keeps Brothersoft's Chrome
         // entries; once Chrome has ended the second takes those and counts only Brothersoft (it counted all three again).
         [Fact]
         public void RemoverCountsEachToolbarOnce()
@@ -131,7 +131,7 @@ namespace PCSpeedUpFree.Tests
             }
         }
 
-        // Issue 8: a Firefox add-on file the app deletes itself is Fixed without the service (the COM helper's
+        // A Firefox add-on file the app deletes itself is Fixed without the service (the COM helper's
         // DirectoryOrFileDelete answers non-zero when it deleted; the remover took that for a failure).
         [Fact]
         public void RemovedFileIsFixedWithoutService()
