@@ -711,13 +711,13 @@ namespace PCSpeedUp.Database
                     {
                         PCSpeedUpFree.LogStartupApplicationsServices.BackgroundAppAction bga = new PCSpeedUpFree.LogStartupApplicationsServices.BackgroundAppAction();
                         bga.Hash = (row["Hash"] == null ? "" : row["Hash"]);
-                        int di = (row["DefaultAction"] == null ? -1 : int.Parse(row["DefaultAction"], CultureInfo.InvariantCulture));
-                        bool udi = (row["UseDefaultAction"] == null ? true : Convert.ToBoolean(int.Parse(row["UseDefaultAction"], CultureInfo.InvariantCulture)));
+                        int defaultAction = (row["DefaultAction"] == null ? -1 : int.Parse(row["DefaultAction"], CultureInfo.InvariantCulture));
+                        bool useDefaultAction = (row["UseDefaultAction"] == null ? true : Convert.ToBoolean(int.Parse(row["UseDefaultAction"], CultureInfo.InvariantCulture)));
                         bga.action = (row["Action"] == null ? -1 : int.Parse(row["Action"], CultureInfo.InvariantCulture));
 
                         // Rows are filtered after parsing, so a malformed number in any row still
                         // throws and ends the read early.
-                        if (!udi)
+                        if (!useDefaultAction)
                             actions.Add(bga);
                     });
             }
@@ -809,24 +809,24 @@ namespace PCSpeedUp.Database
                 try
                 {
                     string question = "";
-                    string _params = "";
-                    string[] arr = details[i].QuestionParams.Split(new char[] { '|' });
+                    string hints = "";
+                    string[] questionParams = details[i].QuestionParams.Split(new char[] { '|' });
                     // String.Split returns at least one element for any non-null string, so this
                     // branch always runs; a QuestionParams without '|' yields a one-element array
                     // used as both the format argument and Hints.
-                    if (arr.Length > 0)
+                    if (questionParams.Length > 0)
                     {
                         // A format item numbered beyond the available pieces makes string.Format
                         // throw, which is caught below and skips this entry.
-                        question = string.Format(details[i].Question, arr);
-                        _params = arr.Last<string>();
+                        question = string.Format(details[i].Question, questionParams);
+                        hints = questionParams.Last<string>();
                     }
 
                     SQLiteParameter[] parameters = new SQLiteParameter[] {
                             new SQLiteParameter("@FileHash", details[i].FileHash),
                             new SQLiteParameter("@Description", details[i].Description),
                             new SQLiteParameter("@Question", question),
-                            new SQLiteParameter("@Hints", _params),
+                            new SQLiteParameter("@Hints", hints),
                             new SQLiteParameter("@Note", details[i].Note)
                         };
                     // The text fields are applied to all matching startup rows at once, so entries
@@ -1083,16 +1083,16 @@ namespace PCSpeedUp.Database
         {
             try
             {
-                string ssdc = GetSettingValue(name);
-                if (string.IsNullOrEmpty(ssdc))
+                string value = GetSettingValue(name);
+                if (string.IsNullOrEmpty(value))
                     return DateTime.MinValue;
                 else
-                    return DateTime.Parse(ssdc, CultureInfo.InvariantCulture);
+                    return DateTime.Parse(value, CultureInfo.InvariantCulture);
             }
             catch (Exception ee)
             {
-                string ess = string.Format("Error GetSettingValueAsDateTime, name=[{0}]; ", name);
-                Logger.Instance.LogAndReportException(ess, ee);
+                string message = string.Format("Error GetSettingValueAsDateTime, name=[{0}]; ", name);
+                Logger.Instance.LogAndReportException(message, ee);
             }
             return DateTime.MinValue;
         }
@@ -1234,11 +1234,11 @@ namespace PCSpeedUp.Database
                 {
                     // A key without '?' splits into one element, the whole key, which is then used
                     // as KeyName.
-                    string[] temp = kvp.Key.Split('?');
+                    string[] keyParts = kvp.Key.Split('?');
 
-                    if (!string.IsNullOrEmpty(temp[0]))
+                    if (!string.IsNullOrEmpty(keyParts[0]))
                     {
-                        string key=temp[0];
+                        string key=keyParts[0];
                         commandUpdateStr.Append(string.Format("DELETE FROM RegistryProblems WHERE Category='SERVICE' AND KeyName='{0}'; ", EscapeSqlString(key) ));
                     }
                 }
@@ -1530,7 +1530,7 @@ namespace PCSpeedUp.Database
         public static List<HistoryStartupControl.WindowsBoottime> GetLastBootDetails(int maxDays)
         {
             // Rows are collected in any order and sorted at the end.
-            var ListOfBoots = new ObservableCollection<HistoryStartupControl.WindowsBoottime>();
+            var listOfBoots = new ObservableCollection<HistoryStartupControl.WindowsBoottime>();
             // Same UptimeAtIdle limit as the two-boot overload, but over all boots.
             ExecuteReader("SELECT * FROM Boots WHERE UptimeAtIdle <= 900;",
                 delegate(Dictionary<string, string> row)
@@ -1567,13 +1567,13 @@ namespace PCSpeedUp.Database
                         // Boots with an empty UptimeAtIdle get -1 and are left out of the list.
                         if (wt.BootTime != -1)
                         {
-                            ListOfBoots.Add(wt);
+                            listOfBoots.Add(wt);
                         }
                     }
                 });
 
             // Newest Idle first.
-            return ListOfBoots.OrderByDescending(x => x.TimeCreated).ToList();
+            return listOfBoots.OrderByDescending(x => x.TimeCreated).ToList();
         }
 
         /// <summary>
