@@ -673,17 +673,17 @@ namespace PCSpeedUp.Database
                     // Locations paths stored in lower case can match. ExecuteScalar yields a
                     // single value, so if the location and command line link to several
                     // executables, only one of their hashes is used.
-                    object result = ExecuteScalar(
+                    string result = ExecuteScalar(
                         "SELECT DISTINCT a.FileHash FROM applications a, locations l, scanstartupapplications ssua, startups su WHERE(l.Path = lower(@Path)) AND (su.ValueData = @Data) AND (ssua.IDLocation = l.ID) AND (ssua.IDStartup = su.ID) AND (ssua.IDApplication = a.ID)",
                         parameters);
 
                     if (result != null)
                     {
                         PCSpeedUpFree.LogStartupApplicationsServices.StartupAppAction appAction = new PCSpeedUpFree.LogStartupApplicationsServices.StartupAppAction();
-                        appAction.fileHash = (string)result;
+                        appAction.fileHash = result;
                         // Action is sent as its integer value, including ActionType.Null when the
                         // user made no choice.
-                        appAction.action = (int)(apps[i].Action);
+                        appAction.action = (int)apps[i].Action;
                         actions.Add(appAction);
                     }
                 }
