@@ -918,7 +918,7 @@ namespace PCSpeedUp.Database
                     {
                         // fileHash is read only to complete the row; the sum depends on action and
                         // count alone.
-                        string fileHash = (reader["FileHash"] == null ? null : reader["FileHash"]);
+                        string fileHash = reader["FileHash"];
                         long action = (reader["Action"] == null ? -1 : Convert.ToInt32(reader["Action"]));
                         long count = (reader["Count"] == null ? -1 : Convert.ToInt32(reader["Count"]));
                         if ((action > -1) &&
@@ -950,7 +950,7 @@ namespace PCSpeedUp.Database
                 "WHERE (s.ID = ssa.IDStartup) AND (ssa.IDApplication = a.ID)",
                 (reader) =>
                 {
-                    string hash = (reader["FileHash"] == null ? null : reader["FileHash"]);
+                    string hash = reader["FileHash"];
                     if (!string.IsNullOrEmpty(hash))
                         hashes.Add(hash);
                 });
@@ -967,7 +967,7 @@ namespace PCSpeedUp.Database
                 "SELECT DISTINCT Hash FROM BGApplications",
                 (reader) =>
                 {
-                    string hash = (reader["Hash"] == null ? null : reader["Hash"]);
+                    string hash = reader["Hash"];
                     if (!string.IsNullOrEmpty(hash))
                         hashes.Add(hash);
                 });
@@ -991,7 +991,7 @@ namespace PCSpeedUp.Database
                 (reader) =>
                 {
                     long id = (reader["ID"] == null ? -1 : Convert.ToInt32(reader["ID"]));
-                    string description = (reader["FileDescription"] == null ? null : reader["FileDescription"]);
+                    string description = reader["FileDescription"];
                     if (id != -1 && !string.IsNullOrEmpty(description))
                     {
                         // Overwriting instead of skipping is what lets the newest scan's
@@ -1066,9 +1066,7 @@ namespace PCSpeedUp.Database
             if (!string.IsNullOrEmpty(name))
             {
                 SQLiteParameter[] parameters = new SQLiteParameter[] { new SQLiteParameter("@Name", name), };
-                string res = ExecuteScalar("SELECT Value FROM Settings WHERE Name=@Name;", parameters);
-                if (res != null)
-                    result = res;
+                result = ExecuteScalar("SELECT Value FROM Settings WHERE Name=@Name;", parameters);
             }
             return result;
         }
