@@ -222,7 +222,7 @@ namespace PCSpeedUp.Database
         /// </summary>
         public static long FixStarted()
         {
-            string result = ExecuteScalar(string.Format("INSERT INTO Fixes (ID_Scan,ID_Boots,Start,Status) SELECT ID,(SELECT IFNULL(MAX(ID)+1,1) FROM Boots),CURRENT_TIMESTAMP,0 FROM Scans WHERE ID = (SELECT MAX(ID) FROM Scans); SELECT last_insert_rowid();"));
+            string result = ExecuteScalar("INSERT INTO Fixes (ID_Scan,ID_Boots,Start,Status) SELECT ID,(SELECT IFNULL(MAX(ID)+1,1) FROM Boots),CURRENT_TIMESTAMP,0 FROM Scans WHERE ID = (SELECT MAX(ID) FROM Scans); SELECT last_insert_rowid();");
             if (result != null) return Convert.ToInt64(result);
             return -1;
         }
@@ -623,7 +623,7 @@ namespace PCSpeedUp.Database
                     applications.Add(dsa);
                 });
 
-            return applications.ToArray(); ;
+            return applications.ToArray();
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace PCSpeedUp.Database
                     applications.Add(bga);
                 });
 
-            return applications.ToArray(); ;
+            return applications.ToArray();
         }
 
         /// <summary>
@@ -1450,7 +1450,7 @@ namespace PCSpeedUp.Database
                         applications.Add(bas);
                 });
 
-            return applications.ToArray(); ;
+            return applications.ToArray();
         }
 
         #endregion
