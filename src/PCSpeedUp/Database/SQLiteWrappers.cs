@@ -297,13 +297,13 @@ namespace PCSpeedUp.Database
         {
             get
             {
-                int c = GetColumnIndex(name);
+                int index = GetColumnIndex(name);
                 
                 // An unknown column name gives null rather than an exception, so a mistyped name
                 // reads the same as a NULL value.
-                if (c>=0)
+                if (index>=0)
                 {
-                    return this.dt.Rows[this.curRowsIndex].GetValue(c);
+                    return this.dt.Rows[this.curRowsIndex].GetValue(index);
                 }
                 return null;
             }
@@ -333,7 +333,7 @@ namespace PCSpeedUp.Database
     }
     #endregion SQLiteDataReader
 
-    #region TableInfo
+    #region DBDriveInfo
     /// <summary>
     /// Drive details; sizes are in bytes, and ToString shows them in GB.
     /// </summary>
