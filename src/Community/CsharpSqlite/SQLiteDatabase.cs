@@ -107,9 +107,7 @@ namespace Community.CsharpSqlite
             {
                 case SqlTypes.SQLITE3_TEXT:
                     //note SQLITE_TEXT == SQLITE3_TEXT
-                    int length = 0;
-
-                    length = BitConverter.ToInt32(answer, offset);
+                    int length = BitConverter.ToInt32(answer, offset);
                     offset = offset + 4;
                     value = Encoding.Unicode.GetString(answer, offset, length);
                     break;
