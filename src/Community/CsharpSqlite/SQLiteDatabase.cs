@@ -288,15 +288,15 @@ namespace Community.CsharpSqlite
                         continue;
                     } 
                     
-                    long tempValue;
+                    long integerValue;
                     switch (fieldType)
                     {
                         case SqlTypes.SQLITE_INTEGER:                                                        
                             // Integer text that doesn't parse is stored as 0 and logged instead of
                             // throwing.
-                            if (Int64.TryParse(fieldValue, out tempValue))
+                            if (Int64.TryParse(fieldValue, out integerValue))
                             {
-                                drValues[z] = tempValue;                            
+                                drValues[z] = integerValue;                            
                             }
                             else
                             {
