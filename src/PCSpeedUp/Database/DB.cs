@@ -914,13 +914,13 @@ namespace PCSpeedUp.Database
                     "SELECT DISTINCT aa.FileHash, aa.Action, aa.Count " +
                     "FROM Startups s, ScanStartupApplications ssa, Applications a, ApplicationsActions aa " +
                     "WHERE (s.ID=" + IDStartup + ") AND (a.FileHash=aa.FileHash) AND (s.ID = ssa.IDStartup) AND (ssa.IDApplication = a.ID)",
-                    (reader) =>
+                    (row) =>
                     {
                         // fileHash is read only to complete the row; the sum depends on action and
                         // count alone.
-                        string fileHash = reader["FileHash"];
-                        long action = (reader["Action"] == null ? -1 : Convert.ToInt32(reader["Action"]));
-                        long count = (reader["Count"] == null ? -1 : Convert.ToInt32(reader["Count"]));
+                        string fileHash = row["FileHash"];
+                        long action = (row["Action"] == null ? -1 : Convert.ToInt32(row["Action"]));
+                        long count = (row["Count"] == null ? -1 : Convert.ToInt32(row["Count"]));
                         if ((action > -1) &&
                             (action < 3) &&
                             (count > -1))
@@ -948,9 +948,9 @@ namespace PCSpeedUp.Database
                 "SELECT DISTINCT a.FileHash " +
                 "FROM Startups s, ScanStartupApplications ssa, Applications a " +
                 "WHERE (s.ID = ssa.IDStartup) AND (ssa.IDApplication = a.ID)",
-                (reader) =>
+                (row) =>
                 {
-                    string hash = reader["FileHash"];
+                    string hash = row["FileHash"];
                     if (!string.IsNullOrEmpty(hash))
                         hashes.Add(hash);
                 });
@@ -965,9 +965,9 @@ namespace PCSpeedUp.Database
             List<string> hashes = new List<string>();
             ExecuteReader(
                 "SELECT DISTINCT Hash FROM BGApplications",
-                (reader) =>
+                (row) =>
                 {
-                    string hash = reader["Hash"];
+                    string hash = row["Hash"];
                     if (!string.IsNullOrEmpty(hash))
                         hashes.Add(hash);
                 });
@@ -988,10 +988,10 @@ namespace PCSpeedUp.Database
                 "SELECT DISTINCT s.ID, a.FileDescription " +
                 "FROM Startups s, ScanStartupApplications ssa, Applications a " +
                 "WHERE (s.ID = ssa.IDStartup) AND (ssa.IDApplication = a.ID) ORDER BY s.ID ASC, ssa.IDScan ASC",
-                (reader) =>
+                (row) =>
                 {
-                    long id = (reader["ID"] == null ? -1 : Convert.ToInt32(reader["ID"]));
-                    string description = reader["FileDescription"];
+                    long id = (row["ID"] == null ? -1 : Convert.ToInt32(row["ID"]));
+                    string description = row["FileDescription"];
                     if (id != -1 && !string.IsNullOrEmpty(description))
                     {
                         // Overwriting instead of skipping is what lets the newest scan's
@@ -1412,37 +1412,37 @@ namespace PCSpeedUp.Database
                 "LEFT OUTER JOIN (SELECT CommandLine, AVG(LoadTime) AS AvgLoadingTime, AVG(TotalProcessorTime) AS AvgTotalProcessorTime, AVG(TotalTransferCount) AS AvgTotalTransferCount, AVG(PeakVirtualMemory) AS AvgPeakVirtualMemory, AVG(LoadTimeChildren) AS AvgLoadingTimeCH, AVG(TotalProcessorTimeChildren) AS AvgTotalProcessorTimeCH, AVG(TotalTransferCountChildren) AS AvgTotalTransferCountCH, AVG(PeakVirtualMemoryChildren) AS AvgPeakVirtualMemoryCH FROM BootApplications GROUP BY CommandLine) q ON (q.CommandLine = ValueData) OR (TRIM(q.CommandLine, ' \"') = TRIM(ValueData, ' \"')) " +
                 "LEFT OUTER JOIN Applications a ON (ssa.IDApplication = a.ID) WHERE ssa.IDApplication IS NOT NULL " +
                 "ORDER BY (IFNULL(AvgLoadingTime, 0.5)+IFNULL(AvgLoadingTimeCH, 0)) DESC, ValueName COLLATE NOCASE ASC;",
-                (reader) =>
+                (row) =>
                 {
                     BootApplicationSummary bas = new BootApplicationSummary();
-                    bas.ID = (reader["ID"] == null ? -1 : long.Parse(reader["ID"], CultureInfo.InvariantCulture));
-                    bas.IDApplication = (reader["IDApplication"] == null ? -1 : long.Parse(reader["IDApplication"], CultureInfo.InvariantCulture));
-                    bas.FilePath = (reader["FilePath"] == null ? "" : reader["FilePath"]);
-                    bas.Name = (reader["ValueName"] == null ? "" : reader["ValueName"]);
-                    bas.Path = (reader["Path"] == null ? "" : reader["Path"]);
-                    bas.Value = (reader["ValueData"] == null ? "" : reader["ValueData"]);
-                    bas.Type = (reader["ValueType"] == null ? "" : reader["ValueType"]);
+                    bas.ID = (row["ID"] == null ? -1 : long.Parse(row["ID"], CultureInfo.InvariantCulture));
+                    bas.IDApplication = (row["IDApplication"] == null ? -1 : long.Parse(row["IDApplication"], CultureInfo.InvariantCulture));
+                    bas.FilePath = (row["FilePath"] == null ? "" : row["FilePath"]);
+                    bas.Name = (row["ValueName"] == null ? "" : row["ValueName"]);
+                    bas.Path = (row["Path"] == null ? "" : row["Path"]);
+                    bas.Value = (row["ValueData"] == null ? "" : row["ValueData"]);
+                    bas.Type = (row["ValueType"] == null ? "" : row["ValueType"]);
                     // A NULL DefaultAction shows as Running and a NULL Action as Null, so an entry
                     // without service data or user choice reads as running with no choice made; a
                     // NULL UseDefaultAction counts as true.
-                    bas.DefaultAction = (reader["DefaultAction"] == null ? BootApplicationSummary.ActionType.Running : (BootApplicationSummary.ActionType)Enum.ToObject(typeof(BootApplicationSummary.ActionType), long.Parse(reader["DefaultAction"], CultureInfo.InvariantCulture)));
-                    bas.UseDefaultAction = (reader["UseDefaultAction"] == null ? true : Convert.ToBoolean(int.Parse(reader["UseDefaultAction"], CultureInfo.InvariantCulture)));
-                    bas.Action = (reader["Action"] == null ? BootApplicationSummary.ActionType.Null : (BootApplicationSummary.ActionType)Enum.ToObject(typeof(BootApplicationSummary.ActionType), long.Parse(reader["Action"], CultureInfo.InvariantCulture)));
-                    bas.Description = (reader["Description"] == null ? "" : reader["Description"]);
-                    bas.Question = (reader["Question"] == null ? "" : reader["Question"]);
-                    bas.Answer = (reader["Answer"] == null ? "" : reader["Answer"]);
-                    bas.Hints = (reader["Hints"] == null ? "" : reader["Hints"]);
-                    bas.Note = (reader["Note"] == null ? "" : reader["Note"]);
+                    bas.DefaultAction = (row["DefaultAction"] == null ? BootApplicationSummary.ActionType.Running : (BootApplicationSummary.ActionType)Enum.ToObject(typeof(BootApplicationSummary.ActionType), long.Parse(row["DefaultAction"], CultureInfo.InvariantCulture)));
+                    bas.UseDefaultAction = (row["UseDefaultAction"] == null ? true : Convert.ToBoolean(int.Parse(row["UseDefaultAction"], CultureInfo.InvariantCulture)));
+                    bas.Action = (row["Action"] == null ? BootApplicationSummary.ActionType.Null : (BootApplicationSummary.ActionType)Enum.ToObject(typeof(BootApplicationSummary.ActionType), long.Parse(row["Action"], CultureInfo.InvariantCulture)));
+                    bas.Description = (row["Description"] == null ? "" : row["Description"]);
+                    bas.Question = (row["Question"] == null ? "" : row["Question"]);
+                    bas.Answer = (row["Answer"] == null ? "" : row["Answer"]);
+                    bas.Hints = (row["Hints"] == null ? "" : row["Hints"]);
+                    bas.Note = (row["Note"] == null ? "" : row["Note"]);
                     // A missing average load time becomes 1, not the 0.5 used for sorting, while
                     // the other missing averages become 0.
-                    bas.AverageLoadingTime = (reader["AvgLoadingTime"] == null ? 1 : double.Parse(reader["AvgLoadingTime"], CultureInfo.InvariantCulture));
-                    bas.AverageTotalProcessorTime = (reader["AvgTotalProcessorTime"] == null ? 0 : double.Parse(reader["AvgTotalProcessorTime"], CultureInfo.InvariantCulture));
-                    bas.AverageTotalTransferCount = (reader["AvgTotalTransferCount"] == null ? 0 : double.Parse(reader["AvgTotalTransferCount"], CultureInfo.InvariantCulture));
-                    bas.AveragePeakVirtualMemory = (reader["AvgPeakVirtualMemory"] == null ? 0 : double.Parse(reader["AvgPeakVirtualMemory"], CultureInfo.InvariantCulture));
-                    bas.AverageLoadingTimeChildren = (reader["AvgLoadingTimeCH"] == null ? 0 : double.Parse(reader["AvgLoadingTimeCH"], CultureInfo.InvariantCulture));
-                    bas.AverageTotalProcessorTimeChildren = (reader["AvgTotalProcessorTimeCH"] == null ? 0 : double.Parse(reader["AvgTotalProcessorTimeCH"], CultureInfo.InvariantCulture));
-                    bas.AverageTotalTransferCountChildren = (reader["AvgTotalTransferCountCH"] == null ? 0 : double.Parse(reader["AvgTotalTransferCountCH"], CultureInfo.InvariantCulture));
-                    bas.AveragePeakVirtualMemoryChildren = (reader["AvgPeakVirtualMemoryCH"] == null ? 0 : double.Parse(reader["AvgPeakVirtualMemoryCH"], CultureInfo.InvariantCulture));
+                    bas.AverageLoadingTime = (row["AvgLoadingTime"] == null ? 1 : double.Parse(row["AvgLoadingTime"], CultureInfo.InvariantCulture));
+                    bas.AverageTotalProcessorTime = (row["AvgTotalProcessorTime"] == null ? 0 : double.Parse(row["AvgTotalProcessorTime"], CultureInfo.InvariantCulture));
+                    bas.AverageTotalTransferCount = (row["AvgTotalTransferCount"] == null ? 0 : double.Parse(row["AvgTotalTransferCount"], CultureInfo.InvariantCulture));
+                    bas.AveragePeakVirtualMemory = (row["AvgPeakVirtualMemory"] == null ? 0 : double.Parse(row["AvgPeakVirtualMemory"], CultureInfo.InvariantCulture));
+                    bas.AverageLoadingTimeChildren = (row["AvgLoadingTimeCH"] == null ? 0 : double.Parse(row["AvgLoadingTimeCH"], CultureInfo.InvariantCulture));
+                    bas.AverageTotalProcessorTimeChildren = (row["AvgTotalProcessorTimeCH"] == null ? 0 : double.Parse(row["AvgTotalProcessorTimeCH"], CultureInfo.InvariantCulture));
+                    bas.AverageTotalTransferCountChildren = (row["AvgTotalTransferCountCH"] == null ? 0 : double.Parse(row["AvgTotalTransferCountCH"], CultureInfo.InvariantCulture));
+                    bas.AveragePeakVirtualMemoryChildren = (row["AvgPeakVirtualMemoryCH"] == null ? 0 : double.Parse(row["AvgPeakVirtualMemoryCH"], CultureInfo.InvariantCulture));
                     bas.IsSelected = false;
                     // With skipUseDefaultActions false every row is kept; with true only rows
                     // carrying an explicit override.
@@ -1915,15 +1915,15 @@ namespace PCSpeedUp.Database
             try
             {
                 ExecuteReader("SELECT OS, Bit, CPU, MemoryInBytes FROM UC_HDINFO LIMIT 1;",
-                    delegate(Dictionary<string, string> reader)
+                    delegate(Dictionary<string, string> row)
                     {
                         pcInfo = new PCSpeedUpFree.LogStartupApplicationsServices.PCInfo();
                         pcInfo.UniqueID = App.UniqueID;
-                        pcInfo.OSInfo = reader["OS"] == null ? "" : reader["OS"];
+                        pcInfo.OSInfo = row["OS"] == null ? "" : row["OS"];
                         // Bit is cast to a byte, so values above 255 wrap around.
-                        pcInfo.OSBits = (byte)(reader["Bit"] == null ? 0 : int.Parse(reader["Bit"], CultureInfo.InvariantCulture));
-                        pcInfo.CPUInfo = reader["CPU"] == null ? "" : reader["CPU"];
-                        pcInfo.RAMSize = reader["MemoryInBytes"] == null ? 0 : Int64.Parse(reader["MemoryInBytes"], CultureInfo.InvariantCulture);
+                        pcInfo.OSBits = (byte)(row["Bit"] == null ? 0 : int.Parse(row["Bit"], CultureInfo.InvariantCulture));
+                        pcInfo.CPUInfo = row["CPU"] == null ? "" : row["CPU"];
+                        pcInfo.RAMSize = row["MemoryInBytes"] == null ? 0 : Int64.Parse(row["MemoryInBytes"], CultureInfo.InvariantCulture);
                     });
             }
             catch (Exception e)
