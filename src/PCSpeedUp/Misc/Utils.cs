@@ -248,7 +248,7 @@ namespace PCSpeedUp.Misc
         public static void openPage(string sURL, string logEventName)
         {
             // Starts at -1 so that an exception in the first attempt still triggers the fallback.
-            int socketerror = -1;
+            int runResult = -1;
             if (string.IsNullOrWhiteSpace(sURL)) return;
 
             try
@@ -260,7 +260,7 @@ namespace PCSpeedUp.Misc
                 dynamic shell = AutomationFactory.CreateObject("WScript.Shell");
                 using (shell)
                 {
-                    socketerror = Convert.ToInt32(shell.Run(sURL));
+                    runResult = Convert.ToInt32(shell.Run(sURL));
                 }
             }
             catch (Exception e)
@@ -268,7 +268,7 @@ namespace PCSpeedUp.Misc
                 Logger.Instance.LogAndReportException(e);
             }
 
-            if (socketerror != 0)
+            if (runResult != 0)
             {
                 try
                 {
@@ -281,7 +281,7 @@ namespace PCSpeedUp.Misc
                     {
                         // Double quotes are removed from the URL so the single pair of quotes
                         // around it stays balanced on the iexplore command line.
-                        socketerror = Convert.ToInt32(shell.Run("iexplore.exe \"" + sURL.Replace("\"", "") + "\""));
+                        runResult = Convert.ToInt32(shell.Run("iexplore.exe \"" + sURL.Replace("\"", "") + "\""));
                     }
                 }
                 catch (Exception e)
@@ -646,10 +646,10 @@ namespace PCSpeedUp.Misc
                                 // Keeps the leading backslash. For "...\setup_123_x.exe", the
                                 // split gives "\setup", "123" and "x.exe", and "123" is taken.
                                 installerPath = installerPath.Substring(pos);
-                                string[] id = installerPath.Split('_');
-                                if (id.Length > 1)
+                                string[] parts = installerPath.Split('_');
+                                if (parts.Length > 1)
                                 {
-                                    requestId = id[1];
+                                    requestId = parts[1];
                                 }
                             }
                         }
@@ -698,14 +698,14 @@ namespace PCSpeedUp.Misc
                 const int PRODUCT_PC_SPEED_UP_FREE = 22;
                 
                 String jsonString;
-                byte[] socketerror;
+                byte[] reply;
                 int error;
 
              
 
-                TimeSpan actionTimeStamp = DateTime.UtcNow - PCSpeedUpFree.App.FirstRun;
+                TimeSpan sinceFirstRun = DateTime.UtcNow - PCSpeedUpFree.App.FirstRun;
                 // Days counts whole days, so the cut-off falls after the 31st full day.
-                if (actionTimeStamp.Days > 30)
+                if (sinceFirstRun.Days > 30)
                     return;
 
             
@@ -718,9 +718,9 @@ namespace PCSpeedUp.Misc
                 jsonString += String.IsNullOrEmpty(requestId) ? "" : ",\"requestID\":\"" + requestId + "\"";
 
                 jsonString += ",\"" + eventName + "\":\"" + eventValue + "\"";
-                socketerror = null;
+                reply = null;
 
-                if (!PCSpeedUpSvcProxy.Instance.Execute("HTTP.Send", out socketerror, jsonString))
+                if (!PCSpeedUpSvcProxy.Instance.Execute("HTTP.Send", out reply, jsonString))
                 {
                     throw new Exception("ERROR: HTTP.Send: Execute()");
                 }
@@ -728,7 +728,7 @@ namespace PCSpeedUp.Misc
                 {
                     // The service returns a 4-byte status. Any value other than zero is logged as
                     // an error but is not thrown.
-                    error = BitConverter.ToInt32(socketerror, 0);
+                    error = BitConverter.ToInt32(reply, 0);
                     if (error != 0)
                         Logger.Instance.LogMessage("HTTP.Send: RetVal=" + error, Logger.MessageType.Error);
                 }
