@@ -346,7 +346,7 @@ namespace PCSpeedUp.Misc
         /// SkipCheck marks drives that are not probed: removable, network and optical drives are
         /// assumed to hold the file.
         /// </summary>
-        private enum VDTReturn
+        private enum DriveCheck
         {
             ValidDrive = 0,
             InvalidDrive = 1,
@@ -365,7 +365,7 @@ namespace PCSpeedUp.Misc
             new string[] { "%commonprogramfiles%", "%commonprogramw6432%" }
         };
 
-        private static VDTReturn ValidDriveType(string path)
+        private static DriveCheck ValidDriveType(string path)
         {
             path = COMHelper.SysUtils.PathStripToRoot(path);
 
@@ -380,14 +380,14 @@ namespace PCSpeedUp.Misc
                     case DriveType.Removable:
                     case DriveType.Network:
                     case DriveType.CDRom:
-                        return VDTReturn.SkipCheck;
+                        return DriveCheck.SkipCheck;
                     case DriveType.NoRootDirectory:
                     case DriveType.Unknown:
-                        return VDTReturn.InvalidDrive;
+                        return DriveCheck.InvalidDrive;
                 }
             }
 
-            return VDTReturn.ValidDrive;
+            return DriveCheck.ValidDrive;
         }
 
         /// <summary>
@@ -464,14 +464,14 @@ namespace PCSpeedUp.Misc
 
                 // Reached only after every existence test has failed. The drive type decides
                 // whether to trust the path anyway.
-                VDTReturn driveCheck = ValidDriveType(path);
-                if (driveCheck == VDTReturn.InvalidDrive)
+                DriveCheck driveCheck = ValidDriveType(path);
+                if (driveCheck == DriveCheck.InvalidDrive)
                 {
                     return false;
                 }
                 // Paths on drives that are not probed count as existing, so a startup entry on an
                 // unplugged USB drive is not reported as missing.
-                if (driveCheck == VDTReturn.SkipCheck)
+                if (driveCheck == DriveCheck.SkipCheck)
                 {
                     return true;
                 }
@@ -540,12 +540,12 @@ namespace PCSpeedUp.Misc
                 path = expandedPath;
             }
 
-            VDTReturn driveCheck = ValidDriveType(path);
-            if (driveCheck == VDTReturn.InvalidDrive)
+            DriveCheck driveCheck = ValidDriveType(path);
+            if (driveCheck == DriveCheck.InvalidDrive)
             {
                 return false;
             }
-            if (driveCheck == VDTReturn.SkipCheck)
+            if (driveCheck == DriveCheck.SkipCheck)
             {
                 return true;
             }
