@@ -166,7 +166,7 @@ namespace PCSpeedUp.Misc
         #region SearchPath
         public static bool SearchPath(String fileName)
         {
-            String retPath = String.Empty;
+            String retPath;
             return SearchPath(fileName, null, out retPath);
         }
 
@@ -713,12 +713,11 @@ namespace PCSpeedUp.Misc
                 String requestId = GetRequestID();
                 // Builds the JSON members without the outer braces. Event names and values are
                 // inserted unescaped, so a quote inside them breaks the JSON.
-                jsonString = "\"uniqueID\":\"" + PCSpeedUpFree.App.UniqueID + "\",\"productID\":" + PRODUCT_PC_SPEED_UP_FREE + ",\"version\":\"" + PCSpeedUpFree.App.Version + "\""; ;
+                jsonString = "\"uniqueID\":\"" + PCSpeedUpFree.App.UniqueID + "\",\"productID\":" + PRODUCT_PC_SPEED_UP_FREE + ",\"version\":\"" + PCSpeedUpFree.App.Version + "\"";
                 jsonString += String.IsNullOrEmpty(PCSpeedUpFree.App.CampaignID) ? "" : ",\"campaignID\":\"" + PCSpeedUpFree.App.CampaignID + "\"";
                 jsonString += String.IsNullOrEmpty(requestId) ? "" : ",\"requestID\":\"" + requestId + "\"";
 
                 jsonString += ",\"" + eventName + "\":\"" + eventValue + "\"";
-                reply = null;
 
                 if (!PCSpeedUpSvcProxy.Instance.Execute("HTTP.Send", out reply, jsonString))
                 {
