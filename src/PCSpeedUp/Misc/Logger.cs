@@ -312,7 +312,7 @@ namespace PCSpeedUp.Misc
                     StringBuilder message = new StringBuilder(command);
                     foreach (var arg in args)
                     {
-                        message.Append((string.Format("{0}{1}", sep, arg.ToString())));
+                        message.Append(string.Format("{0}{1}", sep, arg.ToString()));
                     }
 
                     // Encoding.Unicode is UTF-16, so the byte count is twice the character count
@@ -327,7 +327,7 @@ namespace PCSpeedUp.Misc
                     buff[0] = (byte)(size & 0xFF);
                     buff[1] = (byte)((size & 0xFF00) >> 8);
                     buff[2] = (byte)((size & 0xFF0000) >> 16);
-                    buff[3] = (byte)(((long)(size & 0xFF000000)) >> 24);
+                    buff[3] = (byte)((size & 0xFF000000) >> 24);
 
                     Encoding.Unicode.GetBytes(message.ToString(), 0, message.Length, buff, 4);
 
