@@ -177,7 +177,7 @@ namespace PCSpeedUp.Misc
             {
                 if (instance == null)
                 {
-                    lock (instanceObj)
+                    lock (instanceLock)
                     {
                         if (instance == null)
                         {
@@ -296,7 +296,7 @@ namespace PCSpeedUp.Misc
         {
             // Execute is serialised on this lock because the socket, buffer, offsets and
             // returnedValue are shared statics for one request at a time.
-            lock (instanceObj)
+            lock (instanceLock)
             {
                 try
                 {
@@ -544,7 +544,7 @@ namespace PCSpeedUp.Misc
         }
 
         private static PCSpeedUpSvcProxy instance = null;
-        private static Object instanceObj = new Object();
+        private static Object instanceLock = new Object();
         private static Socket socket = null;
         private static byte[] returnedValue = null;
 
