@@ -35,13 +35,13 @@ namespace PCSpeedUp.Misc
             return COMHelper.SysUtils.FileWriteLine(filePath, $"\n");
         }
 
-        public int Write(object obj)
+        public int Write(object value)
         {
             int result = 0;
-            if (obj != null)
+            if (value != null)
             {
                 // No newline is appended here, unlike WriteLine.
-                result = COMHelper.SysUtils.FileWriteLine(filePath, obj.ToString());
+                result = COMHelper.SysUtils.FileWriteLine(filePath, value.ToString());
             }
             return result;
         }
