@@ -69,26 +69,26 @@ namespace PCSpeedUpFree
             // its pending actions as they go.
             _bootApplications = DB.GetBootApplicationsSummary(false);
             #region Check Registry
-            List<string> keyNames = new List<string>();
+            List<string> startupFolderPaths = new List<string>();
             // Empty folder paths are skipped so only existing special folders are scanned.
             string commonStartupFolderPath = Misc.Environment.GetFolderPath(Misc.Environment.SpecialFolder.CommonStartup);
             if (!string.IsNullOrEmpty(commonStartupFolderPath))
             {
-                keyNames.Add(commonStartupFolderPath);
+                startupFolderPaths.Add(commonStartupFolderPath);
             }
 
             // and use startup folder for current user
             string startupFolderPath = Misc.Environment.GetFolderPath(Misc.Environment.SpecialFolder.Startup);
             if (!string.IsNullOrEmpty(startupFolderPath))
             {
-                keyNames.Add(startupFolderPath);
+                startupFolderPaths.Add(startupFolderPath);
             }
             // Startup folders are scanned before registry run locations; each checker catches its
             // own errors, so one failing does not stop the other.
-            CheckStartupFolders(keyNames.ToArray());
+            CheckStartupFolders(startupFolderPaths.ToArray());
 
-            string[] keyNamess = DB.GetStartupLocations(1);
-            CheckRunOnceAndRunKeys(keyNamess);
+            string[] registryKeyNames = DB.GetStartupLocations(1);
+            CheckRunOnceAndRunKeys(registryKeyNames);
             #endregion
             // Always returns true; errors are logged inside the checkers, not reported here.
             return true;
@@ -240,28 +240,28 @@ namespace PCSpeedUpFree
                             DirInfo di = new DirInfo(folderName);
                             // Only .lnk files directly in the folder are taken; subfolders are not
                             // searched.
-                            IEnumerable<FileInformation> testIE = di.EnumerateFiles("*.lnk", System.IO.SearchOption.TopDirectoryOnly);
-                            foreach (FileInformation fi in testIE)
+                            IEnumerable<FileInformation> shortcutFiles = di.EnumerateFiles("*.lnk", System.IO.SearchOption.TopDirectoryOnly);
+                            foreach (FileInformation fi in shortcutFiles)
                             {
                                 DB.SaveScanStartupApplication(1, GetStartupApplication(fi.FullName));
                                 #region Check Boot Applications
-                                foreach (BootApplicationSummary startupApplication in _bootApplications)
+                                foreach (BootApplicationSummary bootApplication in _bootApplications)
                                 {
                                     // Shortcut entries match on file name alone, ignoring case and
                                     // folder, so the same shortcut name in the common and the
                                     // per-user startup folder clears the same boot entry.
-                                    if (startupApplication.Type == "Shortcut" && fi.Name.ToLower() == startupApplication.Name.ToLower())
+                                    if (bootApplication.Type == "Shortcut" && fi.Name.ToLower() == bootApplication.Name.ToLower())
                                     {
                                         // Only entries with a real pending action are written
                                         // back; Null means there is nothing to clear.
-                                        if (startupApplication.Action != BootApplicationSummary.ActionType.Null)
+                                        if (bootApplication.Action != BootApplicationSummary.ActionType.Null)
                                         {
                                             // The in-memory summary is changed only when the
                                             // database update does not return -1, so a failed
                                             // update leaves the cached action as it was.
-                                            if (DB.UpdateStartupAction(startupApplication.ID, BootApplicationSummary.ActionType.Null, startupApplication.UseDefaultAction) != -1)
+                                            if (DB.UpdateStartupAction(bootApplication.ID, BootApplicationSummary.ActionType.Null, bootApplication.UseDefaultAction) != -1)
                                             {
-                                                startupApplication.Action = BootApplicationSummary.ActionType.Null;
+                                                bootApplication.Action = BootApplicationSummary.ActionType.Null;
                                             }
                                         }
                                         // The first matching boot entry ends the search; any later
@@ -378,19 +378,19 @@ namespace PCSpeedUpFree
                                         {
                                             if (!string.IsNullOrEmpty((string)valueData))
                                             {
-                                                foreach (BootApplicationSummary startupApplication in _bootApplications)
+                                                foreach (BootApplicationSummary bootApplication in _bootApplications)
                                                 {
                                                     // Registry matches need value name, key path and
                                                     // value data all equal; only the key path is
                                                     // lowered, so the stored Path must already be lower
                                                     // case while Name and Value are compared exactly.
-                                                    if (valueName == startupApplication.Name && keyName.ToLower() == startupApplication.Path && valueData.ToString() == startupApplication.Value)
+                                                    if (valueName == bootApplication.Name && keyName.ToLower() == bootApplication.Path && valueData.ToString() == bootApplication.Value)
                                                     {
-                                                        if (startupApplication.Action != BootApplicationSummary.ActionType.Null)
+                                                        if (bootApplication.Action != BootApplicationSummary.ActionType.Null)
                                                         {
-                                                            if (DB.UpdateStartupAction(startupApplication.ID, BootApplicationSummary.ActionType.Null, startupApplication.UseDefaultAction) != -1)
+                                                            if (DB.UpdateStartupAction(bootApplication.ID, BootApplicationSummary.ActionType.Null, bootApplication.UseDefaultAction) != -1)
                                                             {
-                                                                startupApplication.Action = BootApplicationSummary.ActionType.Null;
+                                                                bootApplication.Action = BootApplicationSummary.ActionType.Null;
                                                             }
                                                         }
                                                         break;
