@@ -87,7 +87,7 @@ namespace PCSpeedUpFree
             // own errors, so one failing does not stop the other.
             CheckStartupFolders(startupFolderPaths.ToArray());
 
-            string[] registryKeyNames = DB.GetStartupLocations(1);
+            string[] registryKeyNames = DB.GetStartupLocations((int)LocationType.Registry);
             CheckRunOnceAndRunKeys(registryKeyNames);
             #endregion
             // Always returns true; errors are logged inside the checkers, not reported here.
