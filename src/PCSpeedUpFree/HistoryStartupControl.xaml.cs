@@ -100,12 +100,12 @@ namespace PCSpeedUpFree
           dataStart = App.CoordinateData.Min(x => x.TimeCreated);
           dataEnd = App.CoordinateData.Max(x => x.TimeCreated);
 
-          double ht = (dataEnd - dataStart).TotalDays;
+          double spanDays = (dataEnd - dataStart).TotalDays;
           // Year and month counts are rough (365 and 30 days) and truncated, e.g. 400 days gives
           // Years 1 and Months 13, which shows MAX.
-          Years = (int)(ht / 365);
-          Months = (int)(ht / 30);
-          Days = ht;
+          Years = (int)(spanDays / 365);
+          Months = (int)(spanDays / 30);
+          Days = spanDays;
           // The one-hour padding on each side keeps the first and last points off the chart edges.
           xStart = dataStart.AddHours(-1);
           xEnd = dataEnd.AddHours(1);
@@ -169,26 +169,26 @@ namespace PCSpeedUpFree
             // A failure in one entry is logged and skipped so the rest still load.
             try
             {
-              string[] s = boot.Split('|');
-              if (s.Length == 3)
+              string[] fields = boot.Split('|');
+              if (fields.Length == 3)
               {
-                WindowsBoottime obj = new WindowsBoottime();
-                long times1;
-                if (long.TryParse(s[0], out times1))
-                  obj.TimeCreated = DateTime.FromFileTime(times1);
+                WindowsBoottime entry = new WindowsBoottime();
+                long fileTime;
+                if (long.TryParse(fields[0], out fileTime))
+                  entry.TimeCreated = DateTime.FromFileTime(fileTime);
                 else
-                  obj.TimeCreated = DateTime.MinValue;
-                int times2;
-                if (int.TryParse(s[1], out times2))
-                  obj.BootTime = times2 / 1000.0;
+                  entry.TimeCreated = DateTime.MinValue;
+                int bootMilliseconds;
+                if (int.TryParse(fields[1], out bootMilliseconds))
+                  entry.BootTime = bootMilliseconds / 1000.0;
                 else
-                  obj.BootTime = -1;
-                int times3;
-                if (int.TryParse(s[2], out times3))
-                  obj.UserLogonWaitDuration = times3;
+                  entry.BootTime = -1;
+                int logonWait;
+                if (int.TryParse(fields[2], out logonWait))
+                  entry.UserLogonWaitDuration = logonWait;
                 else
-                  obj.UserLogonWaitDuration = -1;
-                listOfBoots.Add(obj);
+                  entry.UserLogonWaitDuration = -1;
+                listOfBoots.Add(entry);
               }
             }
             catch (Exception ex)
@@ -352,10 +352,10 @@ namespace PCSpeedUpFree
 
     private static void OnAnimationProgressChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
     {
-      HistoryStartupControl zzz = (HistoryStartupControl)o;
+      HistoryStartupControl control = (HistoryStartupControl)o;
 
 
-      zzz.HandleAnimationProgress((double)e.NewValue);
+      control.HandleAnimationProgress((double)e.NewValue);
     }
 
     public void HandleAnimationProgress(double progress)
