@@ -340,7 +340,7 @@ namespace PCSpeedUpFree
 
     public double AnimationProgress
     {
-      get { return (double)((double)base.GetValue(AnimationProgressProperty)); }
+      get { return (double)base.GetValue(AnimationProgressProperty); }
       set { base.SetValue(AnimationProgressProperty, value); }
     }
 
