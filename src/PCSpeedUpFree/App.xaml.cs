@@ -211,19 +211,19 @@ namespace PCSpeedUpFree
                 }
             }
 
-            byte[] retVal2 = null;
+            byte[] initializeReply = null;
 
             // The service receives homePath and personalPath as they are. When both registry
             // values were empty, personalPath has been replaced by MyDocuments, but homePath may
             // still be empty here.
-            if (!PCSpeedUpSvcProxy.Instance.Execute("Initialize", out retVal2, homePath, personalPath)) {
+            if (!PCSpeedUpSvcProxy.Instance.Execute("Initialize", out initializeReply, homePath, personalPath)) {
                 throw new Exception("ERROR: Initialize: Execute()");
             }
 
             // The service reply must hold at least four bytes, which are read as an Int32. Only
             // the value 1 counts as success; any other value, or a reply that is too short, ends
             // startup with an exception.
-            Int32 iRetVal = BitConverter.ToInt32(retVal2, 0);
+            Int32 iRetVal = BitConverter.ToInt32(initializeReply, 0);
             if (iRetVal != 1) {
                 throw new Exception("ERROR: Initialize: returned: " + iRetVal);
             }
@@ -355,9 +355,9 @@ namespace PCSpeedUpFree
                 // stays "" and the lookup is retried on the next access.
                 if (_version == "") {
                     try {
-                        var app = new AssemblyName(Assembly.GetExecutingAssembly().FullName);
+                        var assemblyName = new AssemblyName(Assembly.GetExecutingAssembly().FullName);
 
-                        _version = app.Version.ToString();
+                        _version = assemblyName.Version.ToString();
                     }
                     catch (Exception e) {
                         Logger.Instance.LogAndReportException(e);
