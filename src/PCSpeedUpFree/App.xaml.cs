@@ -157,9 +157,7 @@ namespace PCSpeedUpFree
             // applicationFolder. If creation fails, startup is aborted with an exception that
             // reaches Application_UnhandledException.
             if (!COMHelper.SysUtils.DirectoryExists(applicationFolder)) {
-                var retVal = COMHelper.SysUtils.CreateDirectory(applicationFolder);
-
-                if (!retVal) {
+                if (!COMHelper.SysUtils.CreateDirectory(applicationFolder)) {
                     throw new Exception("ERROR: CreateDirectory: " + applicationFolder);
                 }
             }
