@@ -100,11 +100,11 @@ namespace PCSpeedUpFree
         /// </summary>
         private void scanWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            StartupManagerHelper SMManager;
+            StartupManagerHelper startupManagerHelper;
             try
             {
-                SMManager = new StartupManagerHelper();
-                SMManager.Scan();
+                startupManagerHelper = new StartupManagerHelper();
+                startupManagerHelper.Scan();
 
                 this.Dispatcher.BeginInvoke(() =>
                     {
@@ -367,10 +367,10 @@ namespace PCSpeedUpFree
                                                 // RestorePointsPath. The ID keeps same-named
                                                 // shortcuts from different entries apart. This name
                                                 // must match the one used when removing.
-                                                string restorePointsPath = Path.Combine(App.RestorePointsPath, selectedItem.Name + "-" + selectedItem.ID + ".lnk");
+                                                string backupPath = Path.Combine(App.RestorePointsPath, selectedItem.Name + "-" + selectedItem.ID + ".lnk");
                                                 string targetPath = Path.Combine(selectedItem.Path, selectedItem.Name);
 
-                                                if (!FileHelper.FileCopy(restorePointsPath, targetPath, true))
+                                                if (!FileHelper.FileCopy(backupPath, targetPath, true))
                                                 {
                                                     throw new Exception("Can't restore shortcut: " + targetPath);
                                                 }
@@ -389,7 +389,7 @@ namespace PCSpeedUpFree
                                         if (selectedItem.Type == "Shortcut")
                                         {
                                             string sourcePath = Path.Combine(selectedItem.Path, selectedItem.Name);
-                                            string restorePointsPath = Path.Combine(App.RestorePointsPath, selectedItem.Name + "-" + selectedItem.ID + ".lnk");
+                                            string backupPath = Path.Combine(App.RestorePointsPath, selectedItem.Name + "-" + selectedItem.ID + ".lnk");
 
                                             // The shortcut is backed up and deleted only when it
                                             // is currently active. Switching between Paused and
@@ -401,7 +401,7 @@ namespace PCSpeedUpFree
                                                 // The copy comes before the delete, so a failed copy
                                                 // throws before the only copy of the shortcut is
                                                 // removed.
-                                                if (!FileHelper.FileCopy(sourcePath, restorePointsPath, true) || !FileHelper.Delete(sourcePath))
+                                                if (!FileHelper.FileCopy(sourcePath, backupPath, true) || !FileHelper.Delete(sourcePath))
                                                 {
                                                     throw new Exception("Can't remove shortcut: " + sourcePath);
                                                 }
@@ -550,10 +550,10 @@ namespace PCSpeedUpFree
         public BootApplicationSummary[] UpdateBootApplications(BootApplicationSummary[] applications)
         {
             List<BootApplicationSummary> result = new List<BootApplicationSummary>(applications.Length);
-            Dictionary<long, long> shortcuts = new Dictionary<long, long>(applications.Length);
+            Dictionary<long, long> applicationIDs = new Dictionary<long, long>(applications.Length);
             for (int i = 0; i < applications.Length; i++)
             {
-                if (!string.IsNullOrEmpty(applications[i].Value) && !shortcuts.Contains(new KeyValuePair<long, long>(applications[i].ID, applications[i].IDApplication)))
+                if (!string.IsNullOrEmpty(applications[i].Value) && !applicationIDs.Contains(new KeyValuePair<long, long>(applications[i].ID, applications[i].IDApplication)))
                 {
                     try
                     {
@@ -561,14 +561,14 @@ namespace PCSpeedUpFree
                         {
                             if (Utils.CheckApplicationID(applications[i].IDApplication, applications[i].FilePath))
                             {
-                                if (!shortcuts.ContainsKey(applications[i].ID))
+                                if (!applicationIDs.ContainsKey(applications[i].ID))
                                 {
                                     result.Add(applications[i]);
-                                    shortcuts.Add(applications[i].ID, applications[i].IDApplication);
+                                    applicationIDs.Add(applications[i].ID, applications[i].IDApplication);
                                 }
-                                else if (shortcuts[applications[i].ID] < applications[i].IDApplication)
+                                else if (applicationIDs[applications[i].ID] < applications[i].IDApplication)
                                 {
-                                    shortcuts[applications[i].ID] = applications[i].IDApplication;
+                                    applicationIDs[applications[i].ID] = applications[i].IDApplication;
                                 }
                             }
                         }
