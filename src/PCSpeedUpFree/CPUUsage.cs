@@ -50,18 +50,14 @@ namespace PCSpeedUpFree
         /// </summary>
         public void SendPropertyChanged(string propertyName)
         {
-            UiThreadDelegate onUiThreadDelegate = null;
-            if ((this.__PropertyChangedDelegate != null))
+            if (this.__PropertyChangedDelegate != null)
             {
-                if ((onUiThreadDelegate == null))
+                UiThreadDelegate onUiThreadDelegate = delegate()
                 {
-                    onUiThreadDelegate = delegate()
-                    {
-                        System.ComponentModel.PropertyChangedEventHandler handler = this.__PropertyChangedDelegate;
-                        if (handler != null)
-                            handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
-                    };
-                }
+                    System.ComponentModel.PropertyChangedEventHandler handler = this.__PropertyChangedDelegate;
+                    if (handler != null)
+                        handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                };
                 this.UiThread(onUiThreadDelegate);
             }
         }
@@ -70,8 +66,7 @@ namespace PCSpeedUpFree
         {
             // Off the UI thread the call is queued and returns at once. On the UI thread it runs
             // synchronously.
-            if (((System.Windows.Deployment.Current.Dispatcher.CheckAccess() == true)
-             == false))
+            if (!System.Windows.Deployment.Current.Dispatcher.CheckAccess())
             {
                 System.Windows.Deployment.Current.Dispatcher.BeginInvoke(onUiThreadDelegate);
                 return;
