@@ -20,12 +20,12 @@ namespace PCSpeedUpFree
                 do
                 {
                     assumed = oldHandler;
-                    System.ComponentModel.PropertyChangedEventHandler newHandler = ((System.ComponentModel.PropertyChangedEventHandler)(System.Delegate.Combine(assumed, value)));
+                    System.ComponentModel.PropertyChangedEventHandler newHandler = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(assumed, value);
                     // Retries when another thread replaced the handler list between the read and
                     // the swap, so no subscription is lost.
                     oldHandler = System.Threading.Interlocked.CompareExchange(ref this.__PropertyChangedDelegate, newHandler, assumed);
                 }
-                while ((oldHandler != assumed));
+                while (oldHandler != assumed);
             }
             remove
             {
@@ -35,12 +35,12 @@ namespace PCSpeedUpFree
                 do
                 {
                     assumed = oldHandler;
-                    System.ComponentModel.PropertyChangedEventHandler newHandler = ((System.ComponentModel.PropertyChangedEventHandler)(System.Delegate.Remove(assumed, value)));
+                    System.ComponentModel.PropertyChangedEventHandler newHandler = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(assumed, value);
                     // Same compare-and-swap retry as in add, so a concurrent add or remove is not
                     // overwritten.
                     oldHandler = System.Threading.Interlocked.CompareExchange(ref this.__PropertyChangedDelegate, newHandler, assumed);
                 }
-                while ((oldHandler != assumed));
+                while (oldHandler != assumed);
             }
         }
 

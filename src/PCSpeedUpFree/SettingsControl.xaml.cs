@@ -24,7 +24,7 @@ namespace PCSpeedUpFree
 		{
 			try
 			{
-				string lang = ((ComboBoxItem)(cbxLang.SelectedItem)).Tag.ToString();
+				string lang = ((ComboBoxItem)cbxLang.SelectedItem).Tag.ToString();
 				DB.SetSettingValue("ForceLanguage", lang);
 				SetNewCulture(lang);
 				App.Language = lang;
