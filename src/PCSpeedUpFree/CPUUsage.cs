@@ -282,10 +282,10 @@ namespace PCSpeedUpFree
             {
                 try
                 {
-                    ulong RAMUsage;
-                    ulong aviableUsage;
-                    if (Utils.GlobalMemoryStatusEx(out RAMUsage, out aviableUsage))
-                        return (this.RAMSize - aviableUsage) * 100 / this.RAMSize;
+                    ulong totalPhysMem;
+                    ulong availPhysMem;
+                    if (Utils.GlobalMemoryStatusEx(out totalPhysMem, out availPhysMem))
+                        return (this.RAMSize - availPhysMem) * 100 / this.RAMSize;
                 }
                 catch (System.Threading.ThreadAbortException)
                 {
@@ -305,12 +305,12 @@ namespace PCSpeedUpFree
 
         private double GetCurrentNetworkActivity()
         {
-            double ret = 0;
+            double networkUsage = 0;
             try
             {
                 ulong nowNetworkUsage = 0;
                 if (Utils.GetNetworkUsage(out nowNetworkUsage))
-                    ret = nowNetworkUsage;
+                    networkUsage = nowNetworkUsage;
             }
             catch (System.Threading.ThreadAbortException)
             {
@@ -324,27 +324,27 @@ namespace PCSpeedUpFree
                 }
             }
 
-            double ret2;
+            double megabits;
             // Double.MaxValue marks that no earlier sample exists, so the first call publishes 0
             // instead of a difference and keeps the counter as the baseline.
             if (this.lastNetworkUsage == Double.MaxValue)
             {
-                ret2 = 0;
-                this.lastNetworkUsage = ret;
+                megabits = 0;
+                this.lastNetworkUsage = networkUsage;
             }
             else
             {
                 // The byte-counter delta is converted to bits and divided by 1024 twice, so a
                 // delta of 2,621,440 bytes between samples gives 20. The result is capped at 100
                 // below.
-                ret2 = (ret - this.lastNetworkUsage) * 8 / 1024 / 1024;
-                this.lastNetworkUsage = ret;
+                megabits = (networkUsage - this.lastNetworkUsage) * 8 / 1024 / 1024;
+                this.lastNetworkUsage = networkUsage;
             }
 
-            if (ret2 > 100)
+            if (megabits > 100)
                 return 100;
 
-            return ret2;
+            return megabits;
         }
 
         private bool CheckerUsages;
