@@ -9,21 +9,21 @@ namespace PCSpeedUpFree
 {
     public class CPUUsage : System.ComponentModel.INotifyPropertyChanged
     {
-        private System.ComponentModel.PropertyChangedEventHandler __PropertyChangedDelegate;
+        private System.ComponentModel.PropertyChangedEventHandler propertyChangedHandler;
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged
         {
             add
             {
                 System.ComponentModel.PropertyChangedEventHandler oldHandler;
                 System.ComponentModel.PropertyChangedEventHandler assumed;
-                oldHandler = this.__PropertyChangedDelegate;
+                oldHandler = this.propertyChangedHandler;
                 do
                 {
                     assumed = oldHandler;
                     System.ComponentModel.PropertyChangedEventHandler newHandler = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(assumed, value);
                     // Retries when another thread replaced the handler list between the read and
                     // the swap, so no subscription is lost.
-                    oldHandler = System.Threading.Interlocked.CompareExchange(ref this.__PropertyChangedDelegate, newHandler, assumed);
+                    oldHandler = System.Threading.Interlocked.CompareExchange(ref this.propertyChangedHandler, newHandler, assumed);
                 }
                 while (oldHandler != assumed);
             }
@@ -31,14 +31,14 @@ namespace PCSpeedUpFree
             {
                 System.ComponentModel.PropertyChangedEventHandler oldHandler;
                 System.ComponentModel.PropertyChangedEventHandler assumed;
-                oldHandler = this.__PropertyChangedDelegate;
+                oldHandler = this.propertyChangedHandler;
                 do
                 {
                     assumed = oldHandler;
                     System.ComponentModel.PropertyChangedEventHandler newHandler = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(assumed, value);
                     // Same compare-and-swap retry as in add, so a concurrent add or remove is not
                     // overwritten.
-                    oldHandler = System.Threading.Interlocked.CompareExchange(ref this.__PropertyChangedDelegate, newHandler, assumed);
+                    oldHandler = System.Threading.Interlocked.CompareExchange(ref this.propertyChangedHandler, newHandler, assumed);
                 }
                 while (oldHandler != assumed);
             }
@@ -50,11 +50,11 @@ namespace PCSpeedUpFree
         /// </summary>
         public void SendPropertyChanged(string propertyName)
         {
-            if (this.__PropertyChangedDelegate != null)
+            if (this.propertyChangedHandler != null)
             {
                 UiThreadDelegate onUiThreadDelegate = delegate()
                 {
-                    System.ComponentModel.PropertyChangedEventHandler handler = this.__PropertyChangedDelegate;
+                    System.ComponentModel.PropertyChangedEventHandler handler = this.propertyChangedHandler;
                     if (handler != null)
                         handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 };
@@ -133,8 +133,8 @@ namespace PCSpeedUpFree
         {
             // Baselines are read before the polling thread starts, so the first CPU reading is a
             // delta measured from construction time.
-            PCPUUsage();
-            PRAMUsage();
+            ReadCPUBaseline();
+            ReadRAMSize();
 
             this.CheckerUsages = true;
 
@@ -181,7 +181,7 @@ namespace PCSpeedUpFree
             userTime = new TimeSpan(native_userTime);
         }
 
-        void PCPUUsage()
+        void ReadCPUBaseline()
         {
             try
             {
@@ -193,7 +193,7 @@ namespace PCSpeedUpFree
             }
         }
 
-        void PRAMUsage()
+        void ReadRAMSize()
         {
             try
             {
@@ -216,9 +216,9 @@ namespace PCSpeedUpFree
         /// </summary>
         protected void NotifyPropertyChanged(string name)
         {
-            if (__PropertyChangedDelegate != null)
+            if (propertyChangedHandler != null)
             {
-                __PropertyChangedDelegate(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+                propertyChangedHandler(this, new System.ComponentModel.PropertyChangedEventArgs(name));
             }
         }
 
