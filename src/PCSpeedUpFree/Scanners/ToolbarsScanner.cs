@@ -191,16 +191,16 @@ namespace PCSpeedUpFree.Scanners
                                 }
                             }
 
-                            string subKey;
-                            string waste;
-                            string index;
+                            string baseKeyName;
+                            string subKeyPath;
+                            string subKeyName;
                             // The last component of the key is used as a value name under the IE
                             // Toolbar key. Toolbars are registered there by their id.
-                            RegistryHelper.SplitKey(location.Replace("{0}", bit64), out subKey, out waste, out index);
-                            value = RegistryHelper.GetValue(toolbarIEKey.Replace("{0}", bit64), index, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
+                            RegistryHelper.SplitKey(location.Replace("{0}", bit64), out baseKeyName, out subKeyPath, out subKeyName);
+                            value = RegistryHelper.GetValue(toolbarIEKey.Replace("{0}", bit64), subKeyName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                             if (value != null)
                             {
-                                AddDetectedToolbar(string.Format("{0};{1}", toolbarIEKey.Replace("{0}", bit64), index), BrowserType.IE, toolbarName, ExtensionType.REGISTRY);
+                                AddDetectedToolbar(string.Format("{0};{1}", toolbarIEKey.Replace("{0}", bit64), subKeyName), BrowserType.IE, toolbarName, ExtensionType.REGISTRY);
                             }
                         }
                         else
