@@ -303,7 +303,7 @@ namespace PCSpeedUpFree.Scanners
                 };
                 // These two products start out unselected, and everything else is selected by
                 // default.
-                be.IsSelected = (!name.Contains("AVG Security") && !name.Contains("McAfee SiteAdvisor")) ? true : false;
+                be.IsSelected = !name.Contains("AVG Security") && !name.Contains("McAfee SiteAdvisor");
 
                 // Registry locations are "key" or "key;valueName". A location with more than one
                 // ';' keeps only its first part as KeyName.
