@@ -336,22 +336,22 @@ namespace PCSpeedUpFree.Scanners
         /// recorded along with its files and all of its subfolders and their files. A file is
         /// recorded on its own.
         /// </summary>
-        private void DetectFirefoxExtensionPath(string _path, string toolbarName)
+        private void DetectFirefoxExtensionPath(string extensionName, string toolbarName)
         {
             try
             {
                 string ApplicationDataPath = PCSpeedUp.Misc.Environment.GetFolderPath(PCSpeedUp.Misc.Environment.SpecialFolder.ApplicationData);
-                string ExtensionPath = System.IO.Path.Combine(ApplicationDataPath, @"Mozilla\Firefox\Profiles");
+                string ProfilesPath = System.IO.Path.Combine(ApplicationDataPath, @"Mozilla\Firefox\Profiles");
 
-                if (!string.IsNullOrEmpty(ApplicationDataPath) && !string.IsNullOrEmpty(ExtensionPath))
+                if (!string.IsNullOrEmpty(ApplicationDataPath) && !string.IsNullOrEmpty(ProfilesPath))
                 {
-                    DirInfo info = new DirInfo(ExtensionPath);
+                    DirInfo info = new DirInfo(ProfilesPath);
                     if (Utils.DirectoryExists(info.FullName))
                     {
-                        IEnumerable<DirInfo> directorySecondLevel = info.EnumerateDirectories("*", SearchOption.TopDirectoryOnly);
-                        foreach (DirInfo dir in directorySecondLevel)
+                        IEnumerable<DirInfo> profileFolders = info.EnumerateDirectories("*", SearchOption.TopDirectoryOnly);
+                        foreach (DirInfo dir in profileFolders)
                         {
-                            string path = System.IO.Path.Combine(dir.FullName, string.Format(@"extensions\{0}", _path));
+                            string path = System.IO.Path.Combine(dir.FullName, string.Format(@"extensions\{0}", extensionName));
 
                             if (Utils.DirectoryExists(path))
                             {
@@ -365,16 +365,16 @@ namespace PCSpeedUpFree.Scanners
                                 // AllDirectories already descends through the whole tree, so every
                                 // nested folder is handled once, with only its own top-level
                                 // files.
-                                IEnumerable<DirInfo> folderInfoFolderInFolder = folderInfo.EnumerateDirectories("*", SearchOption.AllDirectories);
-                                if (Utils.Count(folderInfoFolderInFolder) != 0)
+                                IEnumerable<DirInfo> nestedFolders = folderInfo.EnumerateDirectories("*", SearchOption.AllDirectories);
+                                if (Utils.Count(nestedFolders) != 0)
                                 {
-                                    foreach (DirInfo firstLevelOfFolders in folderInfoFolderInFolder)
+                                    foreach (DirInfo nestedFolder in nestedFolders)
                                     {
-                                        if (Utils.DirectoryExists(firstLevelOfFolders.FullName))
+                                        if (Utils.DirectoryExists(nestedFolder.FullName))
                                         {
-                                            AddDetectedToolbar(firstLevelOfFolders.FullName, BrowserType.Firefox, toolbarName, ExtensionType.FOLDER);
-                                            DirInfo folderInfoInFolder = new DirInfo(firstLevelOfFolders.FullName);
-                                            IList<FileInformation> filesInFolder = folderInfoInFolder.EnumerateFiles("*", SearchOption.TopDirectoryOnly);
+                                            AddDetectedToolbar(nestedFolder.FullName, BrowserType.Firefox, toolbarName, ExtensionType.FOLDER);
+                                            DirInfo nestedFolderInfo = new DirInfo(nestedFolder.FullName);
+                                            IList<FileInformation> filesInFolder = nestedFolderInfo.EnumerateFiles("*", SearchOption.TopDirectoryOnly);
                                             foreach (FileInformation file in filesInFolder)
                                             {
                                                 AddDetectedToolbar(file.FullName, BrowserType.Firefox, toolbarName, ExtensionType.FILE);
