@@ -125,12 +125,11 @@ namespace PCSpeedUpFree
             arc2.Fill = CreateRadialGradientBrush(Colors.Red, 0.0, Color.FromArgb(255, 188, 40, 40), 1.0);
 
 
-            // Despite its name, this value is an angle in degrees, while dFilesToCleanedValue is
-            // the percentage.
-            double dFilesToCleanedPercent = dFilesToBeCleaned * 360 / (dScannedFiles + dFilesToBeCleaned + dCleanedFiles);
-            double dFilesToCleanedValue = dFilesToBeCleaned * 100 / (dScannedFiles + dFilesToBeCleaned + dCleanedFiles);
+            // This value is an angle in degrees, while dFilesToBeCleanedPercent is the percentage.
+            double dFilesToBeCleanedAngle = dFilesToBeCleaned * 360 / (dScannedFiles + dFilesToBeCleaned + dCleanedFiles);
+            double dFilesToBeCleanedPercent = dFilesToBeCleaned * 100 / (dScannedFiles + dFilesToBeCleaned + dCleanedFiles);
             arc3.StartAngle = dRunAngle + dPauseAngle;
-            arc3.EndAngle = arc3.StartAngle + dFilesToCleanedPercent;
+            arc3.EndAngle = arc3.StartAngle + dFilesToBeCleanedAngle;
             arc3.Fill = CreateRadialGradientBrush(Colors.Yellow, 0.0, Color.FromArgb(255, 246, 188, 12), 1.0);
 
             //如果不是0,才画图和文字
@@ -146,12 +145,12 @@ namespace PCSpeedUpFree
                 DrawPieLabel(StringLangs.Pause + "\n" + dPausePercent.ToString("0.##") + "%",
                     radius, dRunAngle, dPauseAngle);
             }
-            if (dFilesToCleanedValue >= 0.01)
+            if (dFilesToBeCleanedPercent >= 0.01)
             {
                 //添加百分比文字
                 DrawPieLabel(
-                    StringLangs.Delay + "\n" + dFilesToCleanedValue.ToString("0.##") + "%",
-                    radius, dRunAngle + dPauseAngle, dFilesToCleanedPercent);
+                    StringLangs.Delay + "\n" + dFilesToBeCleanedPercent.ToString("0.##") + "%",
+                    radius, dRunAngle + dPauseAngle, dFilesToBeCleanedAngle);
             }
         }
 
