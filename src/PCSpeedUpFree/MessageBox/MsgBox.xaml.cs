@@ -27,9 +27,9 @@ namespace PCSpeedUpFree.MessageBox
             {
                 // With several lines, only the first line's length sets the width, so a longer
                 // later line will wrap. The height adds 14 per line to a fixed 178.
-                string[] sep8 = Regex.Split(Message, Environment.NewLine);
-                this.Width = sep8[0].Length * 7 + 50;
-                this.Height = (sep8.Length * 14) + 115 + 9 + 54;
+                string[] lines = Regex.Split(Message, Environment.NewLine);
+                this.Width = lines[0].Length * 7 + 50;
+                this.Height = (lines.Length * 14) + 115 + 9 + 54;
             }
             MessageTextBlock.Text = Message;
         }
