@@ -26,8 +26,8 @@ namespace PCSpeedUp.Misc
 
         // Needs COM automation, so this only works in an elevated-trust out-of-browser Silverlight
         // app; otherwise the outer catch logs and reports.
-        var fsSharp = AutomationFactory.CreateObject("Scripting.FileSystemObject");
-        var drives = fsSharp.Drives;
+        var fileSystem = AutomationFactory.CreateObject("Scripting.FileSystemObject");
+        var drives = fileSystem.Drives;
         foreach (var drive in drives)
         {
           try
