@@ -16,17 +16,17 @@ namespace PCSpeedUp.Misc
                 // through the elevated service; any other value counts as success.
                 if (COMHelper.SysUtils.FileCopy(source, destination, overwrite) == 0)
                 {
-                    byte[] returnArry = null;
+                    byte[] response = null;
                     // The flag travels as lowercase text, "true" or "false", because the service
                     // call takes string arguments.
-                    if (!PCSpeedUpSvcProxy.Instance.Execute("IOHelper.FileCopy", out returnArry, source, destination, overwrite.ToString().ToLower()))
+                    if (!PCSpeedUpSvcProxy.Instance.Execute("IOHelper.FileCopy", out response, source, destination, overwrite.ToString().ToLower()))
                     {
                         throw new Exception("ERROR: IOHelper.FileCopy: Execute()");
                     }
                     // The service answers with a 32-bit status at the start of the buffer, where
                     // zero means success. A null or short buffer throws, and the catch turns that
                     // into false.
-                    ret = (BitConverter.ToInt32(returnArry, 0) == 0);
+                    ret = (BitConverter.ToInt32(response, 0) == 0);
                 }
                 else
                 {
@@ -50,12 +50,12 @@ namespace PCSpeedUp.Misc
                 // service, and any other value is success.
                 if (COMHelper.SysUtils.DirectoryOrFileDelete(path) == 0)
                 {
-                    byte[] returnArry = null;
-                    if (!PCSpeedUpSvcProxy.Instance.Execute("IOHelper.Delete", out returnArry, path))
+                    byte[] response = null;
+                    if (!PCSpeedUpSvcProxy.Instance.Execute("IOHelper.Delete", out response, path))
                     {
                         throw new Exception("ERROR: IOHelper.Delete: Execute()");
                     }
-                    ret = (BitConverter.ToInt32(returnArry, 0) == 0);
+                    ret = (BitConverter.ToInt32(response, 0) == 0);
                 }
                 else
                 {
