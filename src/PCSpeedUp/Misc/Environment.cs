@@ -77,10 +77,10 @@ namespace PCSpeedUp.Misc
                         returnValue = environment[variable];
                     }
                 }
-                catch (Exception unhandledException)
+                catch (Exception ex)
                 {
                     string details = string.Format("Error GetEnvironmentVariable(variable=[{0}], target=[{1}]); ", variable, target.ToString());
-                    Logger.Instance.LogAndReportException(details, unhandledException);
+                    Logger.Instance.LogAndReportException(details, ex);
                 }
             }
             return returnValue;
