@@ -51,9 +51,9 @@ namespace PCSpeedUp.Misc
             // and the trailing '\' or '/', as they create problems later on (a leading '/' is the
             // root of an absolute path on this machine).
             // Also remove the file-length from the file-path, if any.
-            string[] args = filePath.Split(new char[] { '?' });
+            string[] parts = filePath.Split(new char[] { '?' });
             // Split on '?' keeps only the first two parts; a path without '?' gives one part.
-            this.fullName = this.filePath = args[0].Trim().TrimEnd(new char[] { '\\', '/' });
+            this.fullName = this.filePath = parts[0].Trim().TrimEnd(new char[] { '\\', '/' });
 
             // Split name and ext
             int offset = fullName.LastIndexOfAny(new char[] { '\\', '/' });
@@ -78,7 +78,7 @@ namespace PCSpeedUp.Misc
 
             // A missing or unparsable length falls back to asking COMHelper for the real file
             // size.
-            if (args.Length <= 1 || long.TryParse(args[1], out length) == false)
+            if (parts.Length <= 1 || long.TryParse(parts[1], out length) == false)
             {
                 length = COMHelper.SysUtils.GetFileLength(fullName);
             }
