@@ -78,7 +78,7 @@ namespace PCSpeedUp.Misc
 
             // A missing or unparsable length falls back to asking COMHelper for the real file
             // size.
-            if (parts.Length <= 1 || long.TryParse(parts[1], out length) == false)
+            if (parts.Length <= 1 || !long.TryParse(parts[1], out length))
             {
                 length = COMHelper.SysUtils.GetFileLength(fullName);
             }
