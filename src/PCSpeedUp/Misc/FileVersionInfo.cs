@@ -74,15 +74,15 @@ namespace PCSpeedUp.Misc
                 // The fields arrive in the order language, file version, description, product
                 // name, product version, company, comments; fewer than seven parts throw
                 // IndexOutOfRangeException.
-                string[] all = versionInfo.Split(new string[] { "^^^" }, StringSplitOptions.None);
+                string[] fields = versionInfo.Split(new string[] { "^^^" }, StringSplitOptions.None);
 
-                language = all[0];
-                fileVersion = all[1];
-                fileDescription = all[2];
-                productName = all[3];
-                productVersion = all[4];
-                companyName = all[5];
-                comments = all[6];
+                language = fields[0];
+                fileVersion = fields[1];
+                fileDescription = fields[2];
+                productName = fields[3];
+                productVersion = fields[4];
+                companyName = fields[5];
+                comments = fields[6];
             }
         }
         #endregion Private methods
