@@ -10,7 +10,7 @@ namespace PCSpeedUp.Misc
         /// </summary>
         public static string GetAllMACAddresses()
         {
-            string macAddress = "";
+            string macAddresses = "";
 
             try
             {
@@ -30,7 +30,7 @@ namespace PCSpeedUp.Misc
                 }
 
                 int macLength = BitConverter.ToInt32(response, 4);
-                macAddress = System.Text.Encoding.Unicode.GetString(response, 8, macLength).TrimEnd(new char[] { ',' });
+                macAddresses = System.Text.Encoding.Unicode.GetString(response, 8, macLength).TrimEnd(new char[] { ',' });
             }
             catch (Exception ex)
             {
@@ -38,7 +38,7 @@ namespace PCSpeedUp.Misc
                 Logger.Instance.LogAndReportException(ex);
             }
 
-            return macAddress;
+            return macAddresses;
         }
     }
 }
