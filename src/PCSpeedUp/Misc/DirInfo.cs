@@ -213,7 +213,7 @@ namespace PCSpeedUp.Misc
 
             try
             {
-                StringBuilder patternsBuilder = new StringBuilder();
+                StringBuilder repliesBuilder = new StringBuilder();
                 int recursive = 0;
 
                 switch (options)
@@ -230,7 +230,7 @@ namespace PCSpeedUp.Misc
 
                 for (int i = 0; i < patterns.Length; i++)
                 {
-                    patternsBuilder.Append(COMHelper.SysUtils.EnumerateFiles(dirPath, patterns[i], recursive));
+                    repliesBuilder.Append(COMHelper.SysUtils.EnumerateFiles(dirPath, patterns[i], recursive));
                     //cancel process if a cancellation was requested 
                     if (worker.CancellationPending)
                     {
@@ -242,10 +242,10 @@ namespace PCSpeedUp.Misc
                 // The guard keeps Remove off an empty buffer. The buffer's last character is
                 // dropped before splitting: replies "a|b|" and "c|" form "a|b|c|", which becomes
                 // "a|b|c" and gives three files. Pieces here are not checked for blanks.
-                if (patternsBuilder.Length != 0)
+                if (repliesBuilder.Length != 0)
                 {
-                    patternsBuilder.Remove(patternsBuilder.Length - 1, 1);
-                    String[] resultsPath = patternsBuilder.ToString().Split(new Char[] { '|' });
+                    repliesBuilder.Remove(repliesBuilder.Length - 1, 1);
+                    String[] resultsPath = repliesBuilder.ToString().Split(new Char[] { '|' });
 
                     foreach (String s in resultsPath)
                     {
