@@ -94,9 +94,7 @@ namespace PCSpeedUp
                             (ext.TypeOfBrowser == BrowserType.Chrome && areChromeProcessesTerminated) ||
                             (ext.TypeOfBrowser == BrowserType.IE && areIEProcessesTerminated))
                         {
-                            ExtensionType extType = ext.ExtensionType;
-
-                            if (extType == ExtensionType.UNINSTALLER)
+                            if (ext.ExtensionType == ExtensionType.UNINSTALLER)
                             {
                                 if (!string.IsNullOrEmpty(ext.Location))
                                 {
