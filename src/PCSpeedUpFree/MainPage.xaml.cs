@@ -281,7 +281,7 @@ namespace PCSpeedUpFree
         {
             // Runs on the UI thread, since the worker was started from it, and displays the scan
             // results before the busy indicator is cleared.
-            toolbarRemoverControl.DispalyData(Status.SCAN);
+            toolbarRemoverControl.DisplayData(Status.SCAN);
             this.Dispatcher.BeginInvoke(() =>
             {
                 toolbarRemoverControl.BusyIndicatorAnim.Stop();

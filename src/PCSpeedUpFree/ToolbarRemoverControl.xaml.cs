@@ -28,7 +28,7 @@ namespace PCSpeedUpFree
         /// <summary>
         /// Shows the detections of the scan that have the given status.
         /// </summary>
-        public void DispalyData(Status status)
+        public void DisplayData(Status status)
         {
             toolbars = new ObservableCollection<BrowserExtensionProblem>(App.ToolbarsAddonsCollection.Where(t => t.ExtensionStatus == status));
             lvToolbars.ItemsSource = toolbars;
